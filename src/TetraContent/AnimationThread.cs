@@ -1,0 +1,2 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;

@@ -1,0 +1,317 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace Tetramayhem
+{
+    public class HighScoreUtilities
+    {
+        private static Vector2 _PLAYERNAMEOFFSET = new Vector2(900f, 450);
+        private static Vector2 _NUMPLAYERSOFFSET = new Vector2(700f, 450);
+        private static Vector2 _SCOREOFFSET = new Vector2(500f, 450);
+        private static Vector2 _MODEOFFSET = new Vector2(700f, 650);
+        private static string _PLAYERNAME = "Name";
+        private static string _NUMPLAYERS = "Players";
+        private static string _SCORE = "Score";
+        private static Vector2 _PLAYERNAMESTROFFSET = new Vector2(900f, 520);
+        private static Vector2 _NUMPLAYERSTROFFSET = new Vector2(700f, 520);
+        private static Vector2 _SCORESTROFFSET = new Vector2(500f, 520);
+        private static int _VERTICALOFFSET = 40;
+
+
+        public struct HighScoreData
+        {
+            public string playerOneName;
+            public double score;
+            public int totalPlayers;
+        }
+
+        public struct ScoreList
+        {
+            public string modeName;
+            public HighScoreData[] scoreEntry;
+        }
+
+        public struct ScoreManager
+        {
+            public ScoreList[] scoreList;
+            public bool arcadeCompleted;
+            public float worldClean;
+        }
+
+        public static void SaveHighScores(StorageDevice device, ScoreManager stats)
+        {
+            IAsyncResult result = device.BeginOpenContainer("Storage Device", null, null);
+            result.AsyncWaitHandle.WaitOne();
+            StorageContainer container = device.EndOpenContainer(result);
+            result.AsyncWaitHandle.Close();
+            string filename = "TetramayhemScores.xml";
+            if (container.FileExists(filename))
+                container.DeleteFile(filename);
+            Stream stream = container.CreateFile(filename);
+            try
+            {
+                // Convert the object to XML data and put it in the stream.
+                XmlSerializer serializer = new XmlSerializer(typeof(ScoreManager));
+                serializer.Serialize(stream, stats);
+            }
+            catch (InvalidOperationException e)
+            {
+                Console.WriteLine("Invalid Operation Exception in SaveHighScores");
+            }
+            finally
+            {
+                // Close the file.
+                stream.Close();
+                // Dispose the container.
+                container.Dispose();
+            }
+
+        }
+
+        public static ScoreManager LoadHighScores(StorageDevice device)
+        {
+            IAsyncResult result = device.BeginOpenContainer("Storage Device", null, null);
+            result.AsyncWaitHandle.WaitOne();
+            StorageContainer container = device.EndOpenContainer(result);
+            result.AsyncWaitHandle.Close();
+            string filename = "TetramayhemScores.xml";
+            try
+            {
+                Stream stream = container.OpenFile(filename, FileMode.Open);
+
+                XmlSerializer serializer = new XmlSerializer(typeof(ScoreManager));
+
+                ScoreManager stats = (ScoreManager)serializer.Deserialize(stream);
+
+                stream.Close();
+                container.Dispose();
+                return stats;
+
+            }
+            catch (IOException e)
+            {
+                Console.WriteLine("IO Exception in LoadHighScores");
+                container.Dispose();
+                return HighScores.dummyScores;
+                //error when no existing save game
+            }
+            catch (InvalidOperationException e)
+            {
+                Console.WriteLine(e);
+                container.Dispose();
+                return (HighScores.dummyScores);
+                //error when existing save is invalid
+            }
+        }
+
+        public static StorageDevice GetStorageDevice()
+        {
+            //Device selection
+            IAsyncResult result = StorageDevice.BeginShowSelector(PlayerIndex.One, null, null);
+
+            //wait for results
+            StorageDevice device = StorageDevice.EndShowSelector(result);
+            return device;
+        }
+
+        public static ScoreManager UpdateScores(ScoreManager scoreManager, GameMode modeCompleted, bool arcadeComplete, string playerName, int numPlayers, double score, float worldClean)
+        {
+            scoreManager.worldClean = worldClean;
+            if (arcadeComplete)
+            {
+                scoreManager.arcadeCompleted = true;
+            }
+            switch (modeCompleted)
+            {
+                case GameMode.ARCADE:
+                    UpdateArcade(scoreManager, playerName,numPlayers, score);
+                        break;
+                case GameMode.HARDCORE:
+                        UpdateHardcore(scoreManager, playerName, numPlayers, score);
+                        break;
+                case GameMode.SURVIVAL:
+                        UpdateSurvival(scoreManager, playerName, numPlayers, score);
+                        break;
+
+            }
+            return scoreManager;
+        }
+
+        public static void UpdateArcade(ScoreManager scoreManager, string playerName, int numPlayers, double score)
+        {
+            for(int i = 0; i < HighScores._SCORELISTLENGTH-1; i++)
+            {
+                if(score > scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].score)
+                {
+                    HighScoreData prev = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i];
+                    scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].score = score;
+                    scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].playerOneName = playerName;
+                    scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].totalPlayers = numPlayers;
+
+                    int count = i + 1;
+                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count];
+                    scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count] = prev;
+                    while (count + 1 < 10)
+                    {
+                        prev = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count + 1];
+                        scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count + 1] = next;
+                        next = prev;
+                        count++;
+                    }
+                    break;
+                }
+            }
+
+        }
+
+        public static void UpdateHardcore(ScoreManager scoreManager, string playerName, int numPlayers, double score)
+        {
+            for (int i = 0; i < HighScores._SCORELISTLENGTH - 1; i++)
+            {
+                if (score > scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].score)
+                {
+                    HighScoreData prev = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i];
+                    scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].score = score;
+                    scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].playerOneName = playerName;
+                    scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].totalPlayers = numPlayers;
+
+                    int count = i + 1;
+                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count];
+                    scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count] = prev;
+                    while (count + 1 < 10)
+                    {
+                        prev = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count + 1];
+                        scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count + 1] = next;
+                        next = prev;
+                        count++;
+                    }
+                    break;
+                }
+            }
+        }
+
+        public static void UpdateSurvival(ScoreManager scoreManager, string playerName, int numPlayers, double score)
+        {
+            for (int i = 0; i < HighScores._SCORELISTLENGTH - 1; i++)
+            {
+                if (score > scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].score)
+                {
+                    HighScoreData prev = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i];
+                    scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].score = score;
+                    scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].playerOneName = playerName;
+                    scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].totalPlayers = numPlayers;
+
+                    int count = i + 1;
+                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count];
+                    scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count] = prev;
+                    while (count + 1 < 10)
+                    {
+                        prev = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count + 1];
+                        scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count + 1] = next;
+                        next = prev;
+                        count++;
+                    }
+                    break;
+                }
+            }
+        }
+
+
+        public static void DrawScores(ScoreManager scoreManager, SpriteBatch sp, CurrentSheet current)
+        {
+            switch (current)
+            {
+                case CurrentSheet.ARCADE:
+                    DrawArcadeScores(scoreManager, sp);
+                    break;
+
+                case CurrentSheet.HARDCORE:
+                    DrawHardcoreScores(scoreManager, sp);
+                    break;
+
+                case CurrentSheet.SURVIVAL:
+                    DrawSurvivalScores(scoreManager, sp);
+                    break;
+
+                default:
+                    return;
+            }
+        }
+
+        public static void DrawItem(Texture2D texture, Vector2 position, SpriteBatch sp)
+        {
+            sp.Draw(texture, position, null, Color.White, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
+        }
+
+        public static void DrawArcadeScores(ScoreManager scoreManager, SpriteBatch sp)
+        {
+            sp.DrawString(Tetramayhem.TigreLarge, scoreManager.scoreList[(int)CurrentSheet.ARCADE].modeName, 
+                new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height / 20), Color.Red, 0f, Vector2.Zero, 2.5f, SpriteEffects.None, 0f);
+            sp.DrawString(Tetramayhem.DustyMedium, _PLAYERNAME, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3,
+                 Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _NUMPLAYERS, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _SCORE, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            for (int i = 0; i < HighScores._SCORELISTLENGTH; i++)
+            {
+                sp.DrawString(Tetramayhem.DustyMedium, scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].playerOneName, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].totalPlayers, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + 50 + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + (int)scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].score, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+            }
+            
+        }
+
+        public static void DrawHardcoreScores(ScoreManager scoreManager, SpriteBatch sp)
+        {
+            sp.DrawString(Tetramayhem.TigreLarge, scoreManager.scoreList[(int)CurrentSheet.HARDCORE].modeName, 
+                new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height / 20), Color.Red, 0f, Vector2.Zero, 2.5f, SpriteEffects.None, 0f);
+            sp.DrawString(Tetramayhem.DustyMedium, _PLAYERNAME, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _NUMPLAYERS, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _SCORE, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            for (int i = 0; i < HighScores._SCORELISTLENGTH; i++)
+            {
+                sp.DrawString(Tetramayhem.DustyMedium, scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].playerOneName, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].totalPlayers, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + 50 + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + (int)scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].score, 
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+            }
+        }
+
+        public static void DrawSurvivalScores(ScoreManager scoreManager, SpriteBatch sp)
+        {
+            sp.DrawString(Tetramayhem.TigreLarge, scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].modeName, 
+                new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height / 20), Color.Red, 0f, Vector2.Zero, 2.5f, SpriteEffects.None, 0f);
+            sp.DrawString(Tetramayhem.DustyMedium, _PLAYERNAME, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _NUMPLAYERS, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 7,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            sp.DrawString(Tetramayhem.DustyMedium, _SCORE, new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11,
+                Tetramayhem._TITLESAFEAREA.Top + Tetramayhem._TITLESAFEAREA.Height/10 * 2), Color.LightBlue);
+            for (int i = 0; i < HighScores._SCORELISTLENGTH; i++)
+            {
+                sp.DrawString(Tetramayhem.DustyMedium, scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].playerOneName,
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 3, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].totalPlayers,
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + 50 + Tetramayhem._TITLESAFEAREA.Width / 16 * 7, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+                sp.DrawString(Tetramayhem.DustyMedium, "" + (int)scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].score,
+                    new Vector2(Tetramayhem._TITLESAFEAREA.Left + Tetramayhem._TITLESAFEAREA.Width / 16 * 11, Tetramayhem._TITLESAFEAREA.Top + i * _VERTICALOFFSET + Tetramayhem._TITLESAFEAREA.Height / 10 * 3), Color.LightBlue);
+            }
+        }
+
+
+    }
+}
