@@ -22,20 +22,20 @@ namespace Tetramayhem
     public class Avatar
     {
         //static values
-        protected internal static Vector2 _bodySize = new Vector2(1f, 2f) * GameplayComponent._SCALERATIO;
-        protected internal static Vector2 wheelOffset = new Vector2(0f, 1f) * GameplayComponent._SCALERATIO;
-        protected internal static Vector2 positionOffset = new Vector2(0f, -0.3f) * GameplayComponent._SCALERATIO;
+        protected internal static Vector2 _bodySize = new Vector2(1f, 2f) * Tetramayhem.SCALE;
+        protected internal static Vector2 wheelOffset = new Vector2(0f, 1f) * Tetramayhem.SCALE;
+        protected internal static Vector2 positionOffset = new Vector2(0f, -0.3f) * Tetramayhem.SCALE;
         protected internal Player player;
         protected internal Vector2 position;
         protected internal RevoluteJoint wheelJoint;
         public Fixture torso;
         protected internal Fixture wheel;
         //movement
-        protected internal static Vector2 _startJumpForce = new Vector2(0, 300) * GameplayComponent._SCALERATIO;
-        protected internal static Vector2 _jumpHoldForce = new Vector2(0, 40) * GameplayComponent._SCALERATIO;
+        protected internal static Vector2 _startJumpForce = new Vector2(0, 300) * Tetramayhem.SCALE;
+        protected internal static Vector2 _jumpHoldForce = new Vector2(0, 40) * Tetramayhem.SCALE;
         protected internal static float _JUMPRELEASERATIO = -0.35f;
         protected internal static int _MAXJUMPTIMER = 20;
-        protected internal static Vector2 _doubleJumpForce = new Vector2(300, 500) * GameplayComponent._SCALERATIO;
+        protected internal static Vector2 _doubleJumpForce = new Vector2(300, 500) * Tetramayhem.SCALE;
         protected internal static float _doubleJumpYResetParam = 0.2f;
         protected bool _jumpButtonDown;
         protected bool _oldJumpButtonDown;
@@ -44,13 +44,13 @@ namespace Tetramayhem
         protected internal bool _jumpHeld = false;
         protected internal bool _doubleJumped = true;
         protected internal float _MAXGROUNDSPEED = 10f; //UNCHANGEABLE
-        protected internal Vector2 _moveSpeed = new Vector2(100, 0) * GameplayComponent._SCALERATIO;
-        protected internal Vector2 _airSpeed = new Vector2(18, 0) * GameplayComponent._SCALERATIO;
-        protected internal Vector2 _groundFriction = new Vector2(10, 0) * GameplayComponent._SCALERATIO;
+        protected internal Vector2 _moveSpeed = new Vector2(100, 0) * Tetramayhem.SCALE;
+        protected internal Vector2 _airSpeed = new Vector2(18, 0) * Tetramayhem.SCALE;
+        protected internal Vector2 _groundFriction = new Vector2(10, 0) * Tetramayhem.SCALE;
         protected internal bool _onGround = false;
-        protected internal Vector2 _rayLeftOffset = new Vector2(-0.49f, -1.75f) * GameplayComponent._SCALERATIO;
-        protected internal Vector2 _rayMidOffset = new Vector2(0, -1.75f) * GameplayComponent._SCALERATIO;
-        protected internal Vector2 _rayRightOffset = new Vector2(0.49f, -1.75f) * GameplayComponent._SCALERATIO;
+        protected internal Vector2 _rayLeftOffset = new Vector2(-0.49f, -1.75f) * Tetramayhem.SCALE;
+        protected internal Vector2 _rayMidOffset = new Vector2(0, -1.75f) * Tetramayhem.SCALE;
+        protected internal Vector2 _rayRightOffset = new Vector2(0.49f, -1.75f) * Tetramayhem.SCALE;
         //combat
         protected internal int currAmmo;
         protected internal float invincTimer = _invincTiming; //when blinking
@@ -66,7 +66,7 @@ namespace Tetramayhem
         protected internal float _triggerDeadZone = 0.2f;
         protected internal float _aimDirection = 0;
         protected internal Vector2 _aimVector = new Vector2(1, 0);
-        protected internal static Vector2 _shoulderOffset = new Vector2(-0.2f, 0.7f) * GameplayComponent._SCALERATIO;
+        protected internal static Vector2 _shoulderOffset = new Vector2(-0.2f, 0.7f) * Tetramayhem.SCALE;
         protected internal Vector2 shoulderPos;
         protected internal Vector2 gunPos;
         //melee
@@ -106,19 +106,19 @@ namespace Tetramayhem
         protected internal int runFrame = 0;
         protected internal const float _headTiltRatio = 0.7f;
         private const float LASERLENGTHMAXRATIO = 1f;
-        protected internal static Vector2 _laserWidth = new Vector2(2, 0.4f) * GameplayComponent._SCALERATIO;
+        protected internal static Vector2 _laserWidth = new Vector2(2, 0.4f) * Tetramayhem.SCALE;
         private static float laserLengthMax = Graphics.line.Width * _laserWidth.X / 40f; //divide by what value scaling is 
         protected internal float _arrowBorderBuffer = 50f;
         private const float _armsDrawYOffset = -35f;
-        private static Vector2 _legsDrawOffset = new Vector2(-4f, -16f) * GameplayComponent._SCALERATIO;    
-        private static Vector2 _torsoDrawOffset = new Vector2(-4f, -27f) * GameplayComponent._SCALERATIO;
-        private static Vector2 _armsDrawToTheRightSideOffset = new Vector2(4f, -35f) * GameplayComponent._SCALERATIO;
-        private static Vector2 _armsDrawToTheLeftSideOffset = new Vector2(-10f, -35f) * GameplayComponent._SCALERATIO;
-        private static Vector2 _gunDrawOffset = new Vector2(-4f, 5f) * GameplayComponent._SCALERATIO;
+        private static Vector2 _legsDrawOffset = new Vector2(-4f, -16f) * Tetramayhem.SCALE;    
+        private static Vector2 _torsoDrawOffset = new Vector2(-4f, -27f) * Tetramayhem.SCALE;
+        private static Vector2 _armsDrawToTheRightSideOffset = new Vector2(4f, -35f) * Tetramayhem.SCALE;
+        private static Vector2 _armsDrawToTheLeftSideOffset = new Vector2(-10f, -35f) * Tetramayhem.SCALE;
+        private static Vector2 _gunDrawOffset = new Vector2(-4f, 5f) * Tetramayhem.SCALE;
         private static float _gunDrawOffsetXRatio = 36f;
         private static float _gunDrawOffsetBelowShoulderYRatio = -32f;
         private static float _gunDrawOffsetAboveShoulderYRatio = -48f;
-        private static Vector2 _headDrawOffset = new Vector2(-4f, -40f) * GameplayComponent._SCALERATIO;
+        private static Vector2 _headDrawOffset = new Vector2(-4f, -40f) * Tetramayhem.SCALE;
         private const float _farArmDepth = 0.09f;
         private const float _farGunDepth = 0.085f;
         private const float _farFingersDepth = 0.08f;
@@ -579,23 +579,23 @@ namespace Tetramayhem
                 {
                     spriteBatch.Draw(Graphics.playerRun.textures[(int)player.index], _legsDrawPos,
                         Graphics.GetFrameRect(Graphics.playerRun, runFrame),
-                      Color.White, 0, Graphics.playerRun.origin, Graphics.playerRun.scale * GameplayComponent._SCALERATIO, flipXRun, Graphics._PLAYERSTARTDEPTH + _legDepth);
+                      Color.White, 0, Graphics.playerRun.origin, Graphics.playerRun.scale * Tetramayhem.SCALE, flipXRun, Graphics._playerDepthBase + _legDepth);
                 }
                 else
                 {
                     spriteBatch.Draw(Graphics.playerStand.textures[(int)player.index], _legsDrawPos, null,
-                      Color.White, 0, Graphics.playerStand.origin, Graphics.playerStand.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _legDepth);
+                      Color.White, 0, Graphics.playerStand.origin, Graphics.playerStand.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _legDepth);
                 }
             }
             else
             {
                 spriteBatch.Draw(Graphics.playerJump.textures[(int)player.index], _legsDrawPos, null,
-                  Color.White, 0, Graphics.playerJump.origin, Graphics.playerJump.scale * GameplayComponent._SCALERATIO, flipXRun, Graphics._PLAYERSTARTDEPTH + _legDepth);
+                  Color.White, 0, Graphics.playerJump.origin, Graphics.playerJump.scale * Tetramayhem.SCALE, flipXRun, Graphics._playerDepthBase + _legDepth);
             }
 
             //torso
             spriteBatch.Draw(Graphics.playerTorso.textures[(int)player.index], drawPos + _torsoDrawOffset, null,
-                Color.White, 0, Graphics.playerTorso.origin, Graphics.playerTorso.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _torsoDepth);
+                Color.White, 0, Graphics.playerTorso.origin, Graphics.playerTorso.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _torsoDepth);
 
             //arms setup
             Vector2 _armsDrawPosFarSide = drawPos + _armsDrawToTheRightSideOffset;
@@ -616,26 +616,26 @@ namespace Tetramayhem
                 //near arm
                 spriteBatch.Draw(Graphics.playerAimNear.textures[(int)player.index], _armsDrawPosNearSide,
                     Graphics.GetFrameRect(Graphics.playerAimNear, aimFrame),
-                  Color.White, 0, Graphics.playerAimNear.origin + _flippedArmsOriginOffset, Graphics.playerAimNear.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _nearArmDepth);
+                  Color.White, 0, Graphics.playerAimNear.origin + _flippedArmsOriginOffset, Graphics.playerAimNear.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                 //gun
                 spriteBatch.Draw(Graphics.guns.textures[0], _armsDrawPosNearSide + _gunFrameDrawOffset,
                     Graphics.GetFrameRect(Graphics.guns, (int)currWeapon),
-                  Color.White, -_aimDirection, Graphics.guns.origin, Graphics.guns.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _nearGunDepth);
+                  Color.White, -_aimDirection, Graphics.guns.origin, Graphics.guns.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearGunDepth);
             }
             else
             {
                 //far arm
                 spriteBatch.Draw(Graphics.playerAimFarArm.textures[(int)player.index], _armsDrawPosFarSide,
                     Graphics.GetFrameRect(Graphics.playerAimFarArm, aimFrame),
-                  Color.White, 0, Graphics.playerAimFarArm.origin + _flippedArmsOriginOffset, Graphics.playerAimFarArm.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farArmDepth);
+                  Color.White, 0, Graphics.playerAimFarArm.origin + _flippedArmsOriginOffset, Graphics.playerAimFarArm.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farArmDepth);
                 //gun
                 spriteBatch.Draw(Graphics.guns.textures[0], _armsDrawPosFarSide + _gunFrameDrawOffset,
                     Graphics.GetFrameRect(Graphics.guns, (int)currWeapon),
-                  Color.White, (float)(-_aimDirection + Math.PI), Graphics.guns.origin, Graphics.guns.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farGunDepth);
+                  Color.White, (float)(-_aimDirection + Math.PI), Graphics.guns.origin, Graphics.guns.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farGunDepth);
                 //far hand fingers
                 spriteBatch.Draw(Graphics.playerAimFarFingers.textures[(int)player.index], _armsDrawPosFarSide,
                     Graphics.GetFrameRect(Graphics.playerAimFarFingers, aimFrame),
-                  Color.White, 0, Graphics.playerAimFarFingers.origin + _flippedArmsOriginOffset, Graphics.playerAimFarFingers.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farFingersDepth);
+                  Color.White, 0, Graphics.playerAimFarFingers.origin + _flippedArmsOriginOffset, Graphics.playerAimFarFingers.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farFingersDepth);
             }
             int meleeFrame;
             float meleeRotation;
@@ -649,7 +649,7 @@ namespace Tetramayhem
                     //far overlay
                     spriteBatch.Draw(Graphics.playerMeleeFar.textures[(int)player.index], _armsDrawPosNearSide,
                     Graphics.GetFrameRect(Graphics.playerMeleeFar, meleeFrame),
-                  Color.White, meleeRotation, Graphics.playerMeleeFar.origin + _flippedArmsOriginOffset, Graphics.playerMeleeFar.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farArmDepth);
+                  Color.White, meleeRotation, Graphics.playerMeleeFar.origin + _flippedArmsOriginOffset, Graphics.playerMeleeFar.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farArmDepth);
                 }
                 else
                 {
@@ -657,7 +657,7 @@ namespace Tetramayhem
                     //near overlay
                     spriteBatch.Draw(Graphics.playerMeleeNear.textures[(int)player.index], _armsDrawPosFarSide,
                     Graphics.GetFrameRect(Graphics.playerMeleeNear, meleeFrame),
-                  Color.White, meleeRotation, Graphics.playerMeleeNear.origin + _flippedArmsOriginOffset, Graphics.playerMeleeNear.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _nearArmDepth);
+                  Color.White, meleeRotation, Graphics.playerMeleeNear.origin + _flippedArmsOriginOffset, Graphics.playerMeleeNear.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                 }
             }
             else
@@ -668,13 +668,13 @@ namespace Tetramayhem
                     {
                         //far overlay
                         spriteBatch.Draw(Graphics.playerFarPickHold.textures[(int)player.index], _armsDrawPosNearSide, null,
-                      Color.White, 0, Graphics.playerFarPickHold.origin + _flippedArmsOriginOffset, Graphics.playerFarPickHold.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farArmDepth);
+                      Color.White, 0, Graphics.playerFarPickHold.origin + _flippedArmsOriginOffset, Graphics.playerFarPickHold.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farArmDepth);
                     }
                     else
                     {
                         //near overlay
                         spriteBatch.Draw(Graphics.playerNearPickHold.textures[(int)player.index], _armsDrawPosFarSide, null,
-                      Color.White, 0, Graphics.playerNearPickHold.origin + _flippedArmsOriginOffset, Graphics.playerFarPickHold.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _nearArmDepth);
+                      Color.White, 0, Graphics.playerNearPickHold.origin + _flippedArmsOriginOffset, Graphics.playerFarPickHold.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                     }
                 }
                 else
@@ -683,13 +683,13 @@ namespace Tetramayhem
                     {
                         //far overlay
                         spriteBatch.Draw(Graphics.playerFarPickDangle.textures[(int)player.index], _armsDrawPosNearSide, null,
-                      Color.White, 0, Graphics.playerFarPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerFarPickDangle.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _farArmDepth);
+                      Color.White, 0, Graphics.playerFarPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerFarPickDangle.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _farArmDepth);
                     }
                     else
                     {
                         //near overlay
                         spriteBatch.Draw(Graphics.playerNearPickDangle.textures[(int)player.index], _armsDrawPosFarSide, null,
-                      Color.White, 0, Graphics.playerNearPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerFarPickDangle.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _nearArmDepth);
+                      Color.White, 0, Graphics.playerNearPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerFarPickDangle.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                     }
                 }
             }
@@ -707,7 +707,7 @@ namespace Tetramayhem
             float _headRotation = (float)(-Math.Asin(Math.Sin(_aimDirection)) * _headTiltRatio);
             if (facing != Facing.RIGHT) _headRotation = -_headRotation;
             spriteBatch.Draw(player_head.textures[(int)player.index], drawPos + _headDrawOffset, null,
-              Color.White, _headRotation, player_head.origin + _headFlippedOriginOffset, player_head.scale * GameplayComponent._SCALERATIO, flipX, Graphics._PLAYERSTARTDEPTH + _headDepth);
+              Color.White, _headRotation, player_head.origin + _headFlippedOriginOffset, player_head.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _headDepth);
         }
 
         //laser

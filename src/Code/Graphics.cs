@@ -225,7 +225,7 @@ namespace Tetramayhem
         public static void Load(ContentManager Content)
         {          
             splodoDebug = Content.Load<Texture2D>("Enemies/Splodo/Splodo");
-            smasherDebug = Content.Load<Texture2D>("Enemies/Smasher/smasherBase");
+            smasherDebug = Content.Load<Texture2D>("Enemies/Smasher/SmasherBase");
 
             //============== Gibs =================
 

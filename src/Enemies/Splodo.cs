@@ -32,8 +32,8 @@ namespace Tetramayhem
 
         //gameplay constants
         protected const float _MAXVELOCITY = 0.27f; //in m/s
-        protected static Vector2 _moveForce = new Vector2(375, 100) * DataManager.METERTOUNIT;
-        protected static Vector2 _positionOffset = new Vector2(0, -0.54f) * DataManager.METERTOUNIT;
+        protected static Vector2 _moveForce = new Vector2(375, 100) * Tetramayhem.SCALE;
+        protected static Vector2 _positionOffset = new Vector2(0, -0.54f) * Tetramayhem.SCALE;
         private static float[] _weaponDamage = new float[] { 35, 30, 100, 30, 200, 55 };
         private static float _meleeDamage = 60;
         private static float _smashDamage = 120;
@@ -288,7 +288,7 @@ namespace Tetramayhem
                     new Vector2(Graphics.splodo.frameSize.X/2, Graphics.splodo.frameSize.Y/2),
                     1,
                     _spriteEffects,
-                    Graphics.zLayer);
+                    0);
             }
         }
         #endregion

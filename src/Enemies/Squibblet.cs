@@ -33,16 +33,16 @@ namespace Tetramayhem
         private static float _meleeDamage = 60;
         private static float _smashDamage = 100;
 
-        protected static Vector2 _rayLeftOffset  = new Vector2(-0.7f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayLeftLeftMidOffset   = new Vector2(-0.5f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayLeftMidOffset   = new Vector2(-0.25f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayMidOffset   = new Vector2(0.0f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayRightMidOffset  = new Vector2(0.25f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayRightRightMidOffset = new Vector2(0.5f, -0.8f) * DataManager.METERTOUNIT;
-        protected static Vector2 _rayRightOffset = new Vector2(0.7f, -0.8f) * DataManager.METERTOUNIT;
+        protected static Vector2 _rayLeftOffset  = new Vector2(-0.7f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayLeftLeftMidOffset   = new Vector2(-0.5f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayLeftMidOffset   = new Vector2(-0.25f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayMidOffset   = new Vector2(0.0f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayRightMidOffset  = new Vector2(0.25f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayRightRightMidOffset = new Vector2(0.5f, -0.8f) * Tetramayhem.SCALE;
+        protected static Vector2 _rayRightOffset = new Vector2(0.7f, -0.8f) * Tetramayhem.SCALE;
 
-        protected internal static Vector2 _baseJumpPower = new Vector2(100, 400) * DataManager.METERTOUNIT;
-        protected internal static Vector2 _strongJumpPower = new Vector2(120, 600) * DataManager.METERTOUNIT;
+        protected internal static Vector2 _baseJumpPower = new Vector2(100, 400) * Tetramayhem.SCALE;
+        protected internal static Vector2 _strongJumpPower = new Vector2(120, 600) * Tetramayhem.SCALE;
         protected internal static float _strongJumpProb = 0.3f;
         protected const int _biteTiming = 45;
 
@@ -284,9 +284,9 @@ namespace Tetramayhem
                     Color.White,
                     0,
                     _image.origin,
-                    _image.scale * DataManager.METERTOUNIT,
+                    _image.scale * Tetramayhem.SCALE,
                     _spriteEffects,
-                    Graphics.zLayer);
+                    0);
             }
         }
         #endregion

@@ -200,7 +200,7 @@ namespace Tetramayhem
             if (fromSplodo)
                 TakeExplosionDamage(distance, range, _splodoDamage);
             else
-                TakeExplosionDamage(distance, range, _weaponDamage[(int)Weapon.GRENADEEXPLOSION]);
+                TakeExplosionDamage(distance, range, _weaponDamage[(int)Weapon.GRENADE]);
         }
 
         public virtual void TakeExplosionDamage(float distance, float range, float damage)

@@ -69,7 +69,7 @@ namespace Tetramayhem
 
         public virtual void TakeExplosionDamage(float distance, float range)
         {
-            health -= Weapons.rangeDamageCalc(distance, range, weaponDamage[(int)Weapon.JFLAK]);
+            health -= Weapons.rangeDamageCalc(distance, range, weaponDamage[(int)Weapon.GRENADE]);
         }
 
         public virtual void TakeSmashDamage()

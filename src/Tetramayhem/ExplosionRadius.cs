@@ -80,7 +80,7 @@ namespace Tetramayhem
                     enemy.lastHurtBy = playerTriggeredBy;
                     if (enemy is Smasher)
                     {
-                        enemy.TakeDamage(enemy.weaponDamage[(int)Weapon.GRENADEEXPLOSION]);
+                        enemy.TakeDamage(enemy.weaponDamage[(int)Weapon.GRENADE]);
                     }
                     else enemy.TakeExplosionDamage(dist, radius);
                 }

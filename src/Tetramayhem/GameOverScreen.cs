@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using HighScoreUtilities;
+using static Tetramayhem.HighScoreUtilities;
 
 namespace Tetramayhem
 {
@@ -124,7 +124,7 @@ namespace Tetramayhem
                         playerName = PlayerManager.playersPlayingList[PlayerIndex.One].name;
                         HighScores.result = StorageDevice.BeginShowSelector(PlayerIndex.One, null, null);
                         device = StorageDevice.EndShowSelector(HighScores.result);
-                        scoreManager = HighScoreUtilities.HighScoreUtilities.UpdateScores(
+                        scoreManager = HighScoreUtilities.UpdateScores(
                             scoreManager,
                             GameplayComponent.mode,
                             true,
@@ -133,7 +133,7 @@ namespace Tetramayhem
                             score,
                             Tetramayhem._worldClean
                             );
-                        HighScoreUtilities.HighScoreUtilities.SaveHighScores(device, scoreManager);
+                        HighScoreUtilities.SaveHighScores(device, scoreManager);
                         HighScores.scoresToDraw = scoreManager;
 
                     Tetramayhem.previousGameState = GameState.INGAME;

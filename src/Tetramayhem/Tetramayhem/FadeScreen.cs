@@ -98,7 +98,7 @@ namespace Tetramayhem
             spriteBatch.Begin();
             spriteBatch.Draw(fadeScreen,
           new Rectangle(0, 0, fadeScreen.Width, fadeScreen.Height),
-          new Color(255, 255, 255, (byte)MathHelper.Clamp(alphaValue, 0f, 255f)));
+          new Color(255, 255, 255, (int)MathHelper.Clamp(alphaValue, 0f, 255f)));
 
             
                 spriteBatch.End();

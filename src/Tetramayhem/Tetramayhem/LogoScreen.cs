@@ -140,9 +140,9 @@ namespace Tetramayhem
 
             spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Additive);
 
-            spriteBatch.Draw(farseerLogo, farseerVector, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(farseerAlphaVal, 0, 255)), 0, Vector2.Zero,
+            spriteBatch.Draw(farseerLogo, farseerVector, null, new Color(255, 255, 255, (int)MathHelper.Clamp(farseerAlphaVal, 0, 255)), 0, Vector2.Zero,
                 0.75f, SpriteEffects.None, 0);
-            spriteBatch.Draw(ixvalinLogo, ixvalinVector, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(ixvalinAlphaVal, 0, 255)), 0, Vector2.Zero,
+            spriteBatch.Draw(ixvalinLogo, ixvalinVector, null, new Color(255, 255, 255, (int)MathHelper.Clamp(ixvalinAlphaVal, 0, 255)), 0, Vector2.Zero,
                 0.75f, SpriteEffects.None, 0);
 
             spriteBatch.End();

@@ -31,8 +31,8 @@ namespace Tetramayhem
         private static Vector2 _rayMidOffset = new Vector2(0, -_BODYYRADIUS * 1.2f);
         private static Vector2 _rayRightOffset = new Vector2(0.65f, -_BODYYRADIUS * 2.4f);
 
-        private Category _COLLCAT = Category.Cat3;
-        private Category _COLLWITH = Category.Cat0 | Category.Cat1 | Category.Cat8;
+        private Category _COLLCAT = Category.Cat4;
+        private Category _COLLWITH = Category.Cat1 | Category.Cat2 | Category.Cat9;
 
         public Fixture fixture;
         public Vector2 pos;
@@ -82,9 +82,9 @@ namespace Tetramayhem
         public float onGroundRayTest(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
             if ((fixture != null &&
-                ((fixture.CollisionFilter.CollisionCategories & Category.Cat3) == Category.Cat3 ||
-                (fixture.CollisionFilter.CollisionCategories & Category.Cat8) == Category.Cat8)) ||
-                (fixture.CollisionFilter.CollisionCategories & Category.Cat0) == Category.Cat0 )
+                ((fixture.CollisionFilter.CollisionCategories & Category.Cat4) == Category.Cat4 ||
+                (fixture.CollisionFilter.CollisionCategories & Category.Cat9) == Category.Cat9)) ||
+                (fixture.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1 )
             {
                 onGround = true;
                 return 0;

@@ -23,8 +23,8 @@ namespace Tetramayhem
 
         protected internal const float _DENSITY = 5;
         protected internal const float _FRICTION = 5;
-        protected internal const Category _COLLCAT = Category.Cat2 | Category.Cat9 | Category.Cat10 | Category.Cat11 | Category.Cat12;
-        protected internal const Category _COLLWITH = Category.Cat0 | Category.Cat1 | Category.Cat2 | Category.Cat5 | Category.Cat8 | Category.Cat9;
+        protected internal const Category _COLLCAT = Category.Cat3 | Category.Cat10 | Category.Cat11 | Category.Cat12 | Category.Cat13;
+        protected internal const Category _COLLWITH = Category.Cat1 | Category.Cat2 | Category.Cat3 | Category.Cat6 | Category.Cat9 | Category.Cat10;
 
         protected internal const double _SMASHSCORE = 500;
 
@@ -153,7 +153,7 @@ namespace Tetramayhem
         {
             if (state == State.CHARGING)
             {
-                if ((other.CollisionFilter.CollisionCategories & Category.Cat2) == Category.Cat2)
+                if ((other.CollisionFilter.CollisionCategories & Category.Cat3) == Category.Cat3)
                 {
                     if (other.UserData is Squibblet)
                     {
@@ -167,15 +167,15 @@ namespace Tetramayhem
 
                     return false;
                 }
-                else if ((other.CollisionFilter.CollisionCategories & Category.Cat0) == Category.Cat0 ||
-                         (other.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
+                else if ((other.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1 ||
+                         (other.CollisionFilter.CollisionCategories & Category.Cat2) == Category.Cat2)
                 {
                     if (!(punchTimer > 0)) { Punch(); }
                 }
             }
             else
             {
-                if ((other.CollisionFilter.CollisionCategories & Category.Cat2) == Category.Cat2)
+                if ((other.CollisionFilter.CollisionCategories & Category.Cat3) == Category.Cat3)
                 {
                     if (other.UserData is Smasher)
                     {
@@ -190,7 +190,7 @@ namespace Tetramayhem
 
         public float punchHitRayTest(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
-            if ((fixture.CollisionFilter.CollisionCategories & Category.Cat6) == Category.Cat6)
+            if ((fixture.CollisionFilter.CollisionCategories & Category.Cat7) == Category.Cat7)
             {
                 return -1f;
             }
@@ -222,14 +222,14 @@ namespace Tetramayhem
 
             foreach (Fixture fixture in fixturesPunched)
             {
-                if ((fixture.CollisionFilter.CollisionCategories & Category.Cat0) == Category.Cat0)
+                if ((fixture.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
                 {
                     block = (Block)(fixture.UserData);
                     block.TakeDamage(_blockDamage);
                     if (facing == Facing.RIGHT) block._body.ApplyForce(_punchBlockForce);
                     else block._body.ApplyForce(new Vector2(-_punchBlockForce.X, _punchBlockForce.Y));
                 }
-                else if ((fixture.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
+                else if ((fixture.CollisionFilter.CollisionCategories & Category.Cat2) == Category.Cat2)
                 {
                     avatar = (Avatar)(fixture.UserData);
                     avatar.TakeDamage(GameplayComponent.mode != GameMode.HARDCORE ? _basePunchDamage : _hardPunchDamage);
@@ -256,7 +256,7 @@ namespace Tetramayhem
 
         public override void TakeExplosionDamage(float distance, float range)
         {
-            NotePlayerDamage(Weapons.rangeDamageCalc(distance, range, weaponDamage[(int)Weapon.GRENADES]));
+            NotePlayerDamage(Weapons.rangeDamageCalc(distance, range, weaponDamage[(int)Weapon.GRENADE]));
             base.TakeExplosionDamage(distance, range);
         }
 

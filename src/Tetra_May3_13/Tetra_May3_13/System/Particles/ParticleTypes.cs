@@ -71,8 +71,8 @@ namespace Tetramayhem
             type = ParticleType.LIGHTEXPLOSION;
             _MAXINSTANCES = 15;
 
-            _texture = Tetramayhem.Graphics.lightExplosion;
-            _origin = new Vector2(Tetramayhem.Graphics.lightExplosion.Width/2, Tetramayhem.Graphics.lightExplosion.Height / 2);
+            _texture = Graphics.lightExplosion;
+            _origin = new Vector2(Graphics.lightExplosion.Width/2, Graphics.lightExplosion.Height / 2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -114,7 +114,7 @@ namespace Tetramayhem
     public class DarkExplosion : LightExplosion {
         public DarkExplosion() {
             type = ParticleType.DARKEXPLOSION;
-            _texture = Tetramayhem.Graphics.darkExplosion;
+            _texture = Graphics.darkExplosion;
         }
     }
     public class LightToxicExplosion : LightExplosion
@@ -122,7 +122,7 @@ namespace Tetramayhem
         public LightToxicExplosion()
         {
             type = ParticleType.LIGHTTOXICEXPLOSION;
-            _texture = Tetramayhem.Graphics.lightToxicExplosion;
+            _texture = Graphics.lightToxicExplosion;
         }
     }
     public class DarkToxicExplosion : LightExplosion
@@ -130,7 +130,7 @@ namespace Tetramayhem
         public DarkToxicExplosion()
         {
             type = ParticleType.DARKTOXICEXPLOSION;
-            _texture = Tetramayhem.Graphics.darkToxicExplosion;
+            _texture = Graphics.darkToxicExplosion;
         }
     }
 
@@ -139,8 +139,8 @@ namespace Tetramayhem
             type = ParticleType.SHOCKWAVETOP;
             _MAXINSTANCES = 5;
 
-            _texture = Tetramayhem.Graphics.shockwaveTop;
-            _origin = new Vector2(Tetramayhem.Graphics.shockwaveTop.Width / 2, Tetramayhem.Graphics.shockwaveTop.Height / 2);
+            _texture = Graphics.shockwaveTop;
+            _origin = new Vector2(Graphics.shockwaveTop.Width / 2, Graphics.shockwaveTop.Height / 2);
             _spriteFlip = false;
             _tint = Color.White;
             _layer = ParticleLayer.BACK;
@@ -181,7 +181,7 @@ namespace Tetramayhem
     }
     public class ShockwaveBottom : ShockwaveTop {
         public ShockwaveBottom() {
-            _texture = Tetramayhem.Graphics.shockwaveBottom;
+            _texture = Graphics.shockwaveBottom;
             type = ParticleType.SHOCKWAVEBOTTOM;
             _layer = ParticleLayer.FRONT;
         }
@@ -193,9 +193,9 @@ namespace Tetramayhem
         {
             type = ParticleType.POLLUTIONBURST;
             _MAXINSTANCES = 60;
-            _texture = Tetramayhem.Graphics.pollutionSpatter;
-            _origin = new Vector2(Tetramayhem.Graphics.pollutionSpatter.Width / 2,
-                Tetramayhem.Graphics.pollutionSpatter.Height / 2);
+            _texture = Graphics.pollutionSpatter;
+            _origin = new Vector2(Graphics.pollutionSpatter.Width / 2,
+                Graphics.pollutionSpatter.Height / 2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -257,8 +257,8 @@ namespace Tetramayhem
         public GooSpatter() : base() {
             type = ParticleType.GOOSPATTER;
             _MAXINSTANCES = 50;
-            _texture = Tetramayhem.Graphics.gooSpatter;
-            _origin = new Vector2(Tetramayhem.Graphics.gooSpatter.Width/2, Tetramayhem.Graphics.gooSpatter.Height/2);
+            _texture = Graphics.gooSpatter;
+            _origin = new Vector2(Graphics.gooSpatter.Width/2, Graphics.gooSpatter.Height/2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -305,8 +305,8 @@ namespace Tetramayhem
         {
             type = ParticleType.GLUESPATTER;
             _MAXINSTANCES = 15;
-            _texture = Tetramayhem.Graphics.glue;
-            _origin = new Vector2(Tetramayhem.Graphics.glue.Width / 2, Tetramayhem.Graphics.glue.Height / 2);
+            _texture = Graphics.glue;
+            _origin = new Vector2(Graphics.glue.Width / 2, Graphics.glue.Height / 2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -351,8 +351,8 @@ namespace Tetramayhem
         public MuzzleLine() : base() {
             type = ParticleType.MUZZLELINE;
             _MAXINSTANCES = 30;
-            _texture = Tetramayhem.Graphics.muzzleLine.texture;
-            _origin = Tetramayhem.Graphics.muzzleLine.origin;
+            _texture = Graphics.muzzleLine.texture;
+            _origin = Graphics.muzzleLine.origin;
             _spriteFlip = false;
             _tint = Color.White;
             _layer = ParticleLayer.ADDITIVE;
@@ -397,8 +397,8 @@ namespace Tetramayhem
         public SparkLine() : base() {
             type = ParticleType.SPARKLINE;
             _MAXINSTANCES = 45;
-            _texture = Tetramayhem.Graphics.sparkLine;
-            _origin = new Vector2(Tetramayhem.Graphics.sparkLine.Width / 2, Tetramayhem.Graphics.sparkLine.Height / 2);
+            _texture = Graphics.sparkLine;
+            _origin = new Vector2(Graphics.sparkLine.Width / 2, Graphics.sparkLine.Height / 2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.ADDITIVE;
@@ -442,8 +442,8 @@ namespace Tetramayhem
     public class SparkDot : SparkLine {
         public SparkDot() : base() {
             type = ParticleType.SPARKDOT;
-            _texture = Tetramayhem.Graphics.sparkDot;
-            _origin = new Vector2(Tetramayhem.Graphics.sparkDot.Width/2, Tetramayhem.Graphics.sparkDot.Height/2);
+            _texture = Graphics.sparkDot;
+            _origin = new Vector2(Graphics.sparkDot.Width/2, Graphics.sparkDot.Height/2);
             _lifetimeBase = 8;
             _addVelMag = 0.15f;
         }
@@ -453,8 +453,8 @@ namespace Tetramayhem
         public Dirt() : base()
         {
             type = ParticleType.DIRT;
-            _texture = Tetramayhem.Graphics.dirt;
-            _origin = new Vector2(Tetramayhem.Graphics.dirt.Width / 2, Tetramayhem.Graphics.dirt.Height / 2);
+            _texture = Graphics.dirt;
+            _origin = new Vector2(Graphics.dirt.Width / 2, Graphics.dirt.Height / 2);
             _layer = ParticleLayer.MIDDLE;
             _lifetimeBase = 12;
             _addVelMag = 0.18f;
@@ -472,8 +472,8 @@ namespace Tetramayhem
         public CartridgeLeft() : base() {
             type = ParticleType.CARTRIDGELEFT;
             _MAXINSTANCES = 30;
-            _texture = Tetramayhem.Graphics.cartridge;
-            _origin = new Vector2(Tetramayhem.Graphics.cartridge.Width/2, Tetramayhem.Graphics.cartridge.Height/2);
+            _texture = Graphics.cartridge;
+            _origin = new Vector2(Graphics.cartridge.Width/2, Graphics.cartridge.Height/2);
             _spriteFlip = false;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -510,8 +510,8 @@ namespace Tetramayhem
     public class ShellLeft : CartridgeLeft {
         public ShellLeft() {
             type = ParticleType.SHELLLEFT;
-            _texture = Tetramayhem.Graphics.shell;
-            _origin = new Vector2(Tetramayhem.Graphics.shell.Width / 2, Tetramayhem.Graphics.shell.Height / 2);
+            _texture = Graphics.shell;
+            _origin = new Vector2(Graphics.shell.Width / 2, Graphics.shell.Height / 2);
         }
     }
     public class ShellRight : ShellLeft {
@@ -526,8 +526,8 @@ namespace Tetramayhem
         public Flower() : base() {
             type = ParticleType.FLOWER;
             _MAXINSTANCES = 45;
-            _texture = Tetramayhem.Graphics.flower;
-            _origin = new Vector2(Tetramayhem.Graphics.flower.Width/2, Tetramayhem.Graphics.flower.Height/2);
+            _texture = Graphics.flower;
+            _origin = new Vector2(Graphics.flower.Width/2, Graphics.flower.Height/2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.MIDDLE;
@@ -570,8 +570,8 @@ namespace Tetramayhem
     public class Leaf : Flower {
         public Leaf() {
             type = ParticleType.LEAF;
-            _texture = Tetramayhem.Graphics.leaf;
-            _origin = new Vector2(Tetramayhem.Graphics.leaf.Width / 2, Tetramayhem.Graphics.leaf.Height / 2);
+            _texture = Graphics.leaf;
+            _origin = new Vector2(Graphics.leaf.Width / 2, Graphics.leaf.Height / 2);
             _startRotVelBase = 0;
             _startRotVelOffsetMax = 0;
             _rotAccel = 0;
@@ -582,8 +582,8 @@ namespace Tetramayhem
         public WhiteGlow() : base() {
             type = ParticleType.WHITEGLOW;
             _MAXINSTANCES = 50;
-            _texture = Tetramayhem.Graphics.glowSpark;
-            _origin = new Vector2(Tetramayhem.Graphics.glowSpark.Width/2, Tetramayhem.Graphics.glowSpark.Height/2);
+            _texture = Graphics.glowSpark;
+            _origin = new Vector2(Graphics.glowSpark.Width/2, Graphics.glowSpark.Height/2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.ADDITIVE;
@@ -631,8 +631,8 @@ namespace Tetramayhem
         public IRLGlow() : base() {
             type = ParticleType.IRLGLOW;
             _MAXINSTANCES = 20;
-            _texture = Tetramayhem.Graphics.glowSpark;
-            _origin = new Vector2(Tetramayhem.Graphics.glowSpark.Width/2, Tetramayhem.Graphics.glowSpark.Height/2);
+            _texture = Graphics.glowSpark;
+            _origin = new Vector2(Graphics.glowSpark.Width/2, Graphics.glowSpark.Height/2);
             _spriteFlip = true;
             _tint = Color.White;
             _layer = ParticleLayer.ADDITIVE;
