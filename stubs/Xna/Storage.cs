@@ -30,7 +30,7 @@ namespace Microsoft.Xna.Framework.Storage
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
             string folder = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
                 typeof(StorageDevice).Assembly.GetName().Name,
                 displayName);
             Directory.CreateDirectory(folder);
