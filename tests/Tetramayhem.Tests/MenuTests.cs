@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
@@ -10,6 +11,9 @@ namespace Tetramayhem.Tests
 {
     public class MenuTests : GameTest
     {
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern uint SDL_GetWindowFlags(IntPtr window);
+
         const int Left = 0x40000050, Right = 0x4000004F, Enter = 13, Backspace = 8;
 
         static object Field(object owner, string name)
@@ -163,9 +167,11 @@ namespace Tetramayhem.Tests
             GraphicsDeviceManager graphics = (GraphicsDeviceManager)GameRun.current.Game.Services.GetService(typeof(IGraphicsDeviceManager));
             Key('f', true); Frames(10);
             Assert.True(graphics.IsFullScreen); // once while held
+            Assert.Equal(1u, SDL_GetWindowFlags(GameRun.current.Game.Window.Handle) & 1); // SDL_WINDOW_FULLSCREEN
             Key('f', false); Frames(5);
             PressKey('f');
             Assert.False(graphics.IsFullScreen);
+            Assert.Equal(0u, SDL_GetWindowFlags(GameRun.current.Game.Window.Handle) & 1);
 
             GameRun.current.exitExpected = true;
             Key(27, true);
