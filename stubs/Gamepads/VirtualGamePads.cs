@@ -85,6 +85,8 @@ namespace Tetramayhem
         private VirtualGamePads(Game game, string path)
             : base(game)
         {
+            // Changes land after the game's own updates, between frames, as a real pad's do.
+            UpdateOrder = int.MaxValue;
             script = new List<Change>();
             foreach (string line in File.ReadAllLines(path))
             {

@@ -15,8 +15,8 @@ namespace Tetramayhem.Tests
         static void StartLevel(int players = 1)
         {
             ToMainMenu();
-            for (int i = 1; i < players; i++) // joins as a Start press on that pad does
-                PlayerManager.AddPlayer((PlayerIndex)i, PlayerManager.playersNotPlayingList[(PlayerIndex)i]);
+            for (int i = 1; i < players; i++)
+                Tap((PlayerIndex)i, "Start");
             Tap(PlayerIndex.One, "A");
             Until(() => Tetramayhem.currentGameState == GameState.INGAME && Tetramayhem.gameplayComponent.Enabled, 600, "level one");
             for (int i = 0; i < players; i++)

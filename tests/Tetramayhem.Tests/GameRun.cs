@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Tetramayhem.Tests
@@ -57,7 +58,8 @@ namespace Tetramayhem.Tests
             Frames(20);
         }
 
-        /// <summary>Presses a key through SDL's event queue, as the window would get it.</summary>
+        /// <summary>Presses or lets go a key through SDL's event queue, as the window would get it,
+        /// and waits for the game to see it.</summary>
         protected static void Key(int sdlKeycode, bool down)
         {
             byte[] ev = new byte[56];
@@ -65,6 +67,10 @@ namespace Tetramayhem.Tests
             ev[12] = (byte)(down ? 1 : 0);
             BitConverter.GetBytes(sdlKeycode).CopyTo(ev, 20);
             GameRun.SDL_PushEvent(ev);
+            Keys key = sdlKeycode >= 'a' && sdlKeycode <= 'z' ? (Keys)(sdlKeycode - 32)
+                : sdlKeycode == 0x40000050 ? Keys.Left : sdlKeycode == 0x4000004F ? Keys.Right
+                : sdlKeycode == 0x40000052 ? Keys.Up : sdlKeycode == 0x40000051 ? Keys.Down : (Keys)sdlKeycode;
+            Until(() => Keyboard.GetState().IsKeyDown(key) == down, 60, "the key " + key);
         }
     }
 
@@ -81,7 +87,7 @@ namespace Tetramayhem.Tests
         internal bool exitExpected;
         private Exception failure;
 
-        public GameRun(Game game) : base(game) { }
+        public GameRun(Game game) : base(game) { UpdateOrder = int.MaxValue; }
 
         internal void Frames(int count)
         {
