@@ -85,6 +85,8 @@ namespace Tetramayhem
         private VirtualGamePads(Game game, string path)
             : base(game)
         {
+            // Last in the frame, so the pads change between frames as real ones do.
+            UpdateOrder = int.MaxValue;
             script = new List<Change>();
             foreach (string line in File.ReadAllLines(path))
             {
@@ -129,18 +131,17 @@ namespace Tetramayhem
             {
                 for (; next < script.Count && script[next].frame <= frame; next++)
                     Apply(script[next].player, script[next].control, script[next].value);
-                SDL_JoystickUpdate();
             }
+            SDL_JoystickUpdate();
             base.Update(gameTime);
         }
 
         /// <summary>
-        /// Changes one control of an attached controller now, as a script line would.
+        /// Changes one control of an attached controller, as a script line would: the game sees it from the next frame.
         /// </summary>
         public static void Set(PlayerIndex player, string control, float value)
         {
             attached.Apply((int)player, control, value);
-            SDL_JoystickUpdate();
         }
 
         private void Apply(int player, string control, float value)
