@@ -49,7 +49,7 @@ namespace Tetramayhem.Tests
 
             LevelManager.levelScore = 60000;
             LevelManager.levelWin = true;
-            Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER, 10, "the end-level screen");
+            Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER && Tetramayhem.gameOverScreen.Visible, 10, "the end-level screen");
             Assert.True(GameOverScreen.isWin);
             Assert.True(Tetramayhem.gameOverScreen.Visible);
             Frames(20);
