@@ -67,6 +67,7 @@ namespace Tetramayhem
 
         private static VirtualGamePads attached;
         private List<Change> script;
+        private List<Change> pending = new List<Change>();
         private IntPtr[] pads;
         private int next;
         private int frame;
@@ -85,6 +86,7 @@ namespace Tetramayhem
         private VirtualGamePads(Game game, string path)
             : base(game)
         {
+            UpdateOrder = int.MaxValue; // after the game's own reads of the pads
             script = new List<Change>();
             foreach (string line in File.ReadAllLines(path))
             {
@@ -120,27 +122,30 @@ namespace Tetramayhem
         }
 
         /// <summary>
-        /// Applies the changes whose frame has come.
+        /// Applies the changes whose frame has come, at the end of the frame, so that the game
+        /// sees them from the next frame on, as it sees a real pad's between frames.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
             frame++;
-            if (next < script.Count && script[next].frame <= frame)
+            if ((next < script.Count && script[next].frame <= frame) || pending.Count > 0)
             {
                 for (; next < script.Count && script[next].frame <= frame; next++)
                     Apply(script[next].player, script[next].control, script[next].value);
+                foreach (Change change in pending)
+                    Apply(change.player, change.control, change.value);
+                pending.Clear();
                 SDL_JoystickUpdate();
             }
             base.Update(gameTime);
         }
 
         /// <summary>
-        /// Changes one control of an attached controller now, as a script line would.
+        /// Changes one control of an attached controller at the end of this frame, as a script line would.
         /// </summary>
         public static void Set(PlayerIndex player, string control, float value)
         {
-            attached.Apply((int)player, control, value);
-            SDL_JoystickUpdate();
+            attached.pending.Add(new Change { player = (int)player, control = control, value = value });
         }
 
         private void Apply(int player, string control, float value)
