@@ -144,6 +144,7 @@ namespace Tetramayhem.Tests
             Frames(60);
             Assert.InRange(one.health, 94, 99);
             goo.Die();
+            Frames(2);
             float health = one.health;
 
             // off the right end of the ground: 20 health, and back into the dropper
