@@ -10,7 +10,7 @@ namespace Tetramayhem.Tests
         /// <summary>Starts the first level; player One, the dropper, drops their own avatar.</summary>
         private static Avatar Land()
         {
-            DropperTests.Play();
+            StartFromMenu();
             Player one = PlayerManager.playersPlayingList[PlayerIndex.One];
             Tap(PlayerIndex.One, "LeftTrigger", 4);
             Assert.NotNull(one._avatar);
@@ -155,7 +155,7 @@ namespace Tetramayhem.Tests
             Assert.Same(one, BlockManager._dropQueue.First());
 
             // dropped again, onto a block under the dropper
-            Block b = DropperTests.Put(BlockColor.NONE, 0);
+            Block b = DropperTests.Put(BlockColor.NONE, Vector2.Zero);
             Tap(PlayerIndex.One, "LeftTrigger", 4);
             Until(() => one._avatar != null && one._avatar._onGround, 200, "the avatar on the block");
             Frames(30);

@@ -16,16 +16,11 @@ namespace Tetramayhem.Tests
         [DllImport("libSDL2-2.0.so.0")]
         private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
 
-        private static object Field(Type type, object obj, string name)
-        {
-            return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(obj);
-        }
-
         [Fact]
         public void PlayerTwoPressesStartAndDropsIn()
         {
             if (InParent("One Two")) return;
-            PlayTests.StartFromMenu();
+            StartFromMenu();
             Frames(20);
             // The HUD flashes "Player Two Press Start" while Two's pad is connected and Two is not playing.
             object flash = Field(typeof(HudManager), null, "flashTimer");
@@ -73,7 +68,7 @@ namespace Tetramayhem.Tests
         public void ADisconnectedPadOfAPlayerStopsEverything()
         {
             if (InParent("One Two Three")) return;
-            PlayTests.StartFromMenu();
+            StartFromMenu();
             Tap(Two, "Start");
             Assert.True(PlayerManager.playersPlayingList.ContainsKey(Two));
             Game game = GameRun.current.Game;

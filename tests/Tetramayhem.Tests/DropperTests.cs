@@ -7,17 +7,10 @@ namespace Tetramayhem.Tests
 {
     public class DropperTests : GameTest
     {
-        internal static void Play()
+        /// <summary>An O block (2 x 2) of the colour at pos (on the ground at y 0).</summary>
+        internal static Block Put(BlockColor color, Vector2 pos)
         {
-            ToMainMenu();
-            Tap(PlayerIndex.One, "A");
-            Until(() => Tetramayhem.currentGameState == GameState.INGAME && !Tetramayhem.fadeScreen.Enabled, 600, "the first level");
-        }
-
-        /// <summary>An O block (2 x 2) of the colour, standing on the ground at x.</summary>
-        internal static Block Put(BlockColor color, float x)
-        {
-            Block b = new Block(LevelManager.world, new Vector2(x, 0), new QBlock { _color = color, _type = BlockType.O });
+            Block b = new Block(LevelManager.world, pos, new QBlock { _color = color, _type = BlockType.O });
             BlockManager._blockList.Add(b);
             return b;
         }
@@ -39,7 +32,7 @@ namespace Tetramayhem.Tests
         public void DropperMovesRotatesDropsAndSmashes()
         {
             if (InParent()) return;
-            Play();
+            StartFromMenu();
             Player one = PlayerManager.playersPlayingList[PlayerIndex.One];
             Assert.Same(one, BlockManager._dropQueue.First());
 
@@ -87,12 +80,12 @@ namespace Tetramayhem.Tests
         public void LinkedGroupsPowerUpByTheirColour()
         {
             if (InParent()) return;
-            Play();
+            StartFromMenu();
             Weapons._gunProbs = new int[] { 0, 0, 0, 0, 1, 0 }; // only grenade launchers
             BlockColor[] colours = { BlockColor.RED, BlockColor.BLUE, BlockColor.GREEN, BlockColor.YELLOW, BlockColor.NONE, BlockColor.GREY };
-            Block[] left = colours.Select((c, i) => Put(c, -16 + 5 * i)).ToArray();
-            Block[] right = colours.Select((c, i) => Put(c, -14 + 5 * i)).ToArray();
-            Block red = Put(BlockColor.RED, 14), blue = Put(BlockColor.BLUE, 16);
+            Block[] left = colours.Select((c, i) => Put(c, new Vector2(-16 + 5 * i, 0))).ToArray();
+            Block[] right = colours.Select((c, i) => Put(c, new Vector2(-14 + 5 * i, 0))).ToArray();
+            Block red = Put(BlockColor.RED, new Vector2(14, 0)), blue = Put(BlockColor.BLUE, new Vector2(16, 0));
             Frames(5);
             for (int i = 0; i < 4; i++)
                 Assert.True(left[i].linkedBlocks.Contains(right[i]) && right[i].linkedBlocks.Contains(left[i]), colours[i] + " pair not linked");
@@ -123,9 +116,9 @@ namespace Tetramayhem.Tests
         public void GreyBlocksGlueToABlockSmashedOntoThem()
         {
             if (InParent()) return;
-            Play();
+            StartFromMenu();
             BlockManager.dropPlayer();
-            Block grey = Put(BlockColor.GREY, -10), plain = Put(BlockColor.NONE, 10);
+            Block grey = Put(BlockColor.GREY, new Vector2(-10, 0)), plain = Put(BlockColor.NONE, new Vector2(10, 0));
             Frames(5);
             Block glued = null;
             foreach (Block target in new[] { grey, plain })
@@ -148,7 +141,7 @@ namespace Tetramayhem.Tests
         public void YHandsTheDropperToAnotherPlayer()
         {
             if (InParent("One Two")) return;
-            Play();
+            StartFromMenu();
             Tap(PlayerIndex.Two, "Start");
             Player two = PlayerManager.playersPlayingList[PlayerIndex.Two];
             Assert.Same(two, BlockManager._dropQueue.First());

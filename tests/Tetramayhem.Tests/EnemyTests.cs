@@ -17,8 +17,7 @@ namespace Tetramayhem.Tests
             ToMainMenu();
             for (int i = 1; i < players; i++)
                 Tap((PlayerIndex)i, "Start");
-            Tap(PlayerIndex.One, "A");
-            Until(() => Tetramayhem.currentGameState == GameState.INGAME && Tetramayhem.gameplayComponent.Enabled, 600, "level one");
+            StartFromMenu();
             for (int i = 0; i < players; i++)
             {
                 Until(() => BlockManager._dropQueue.First.Value is Player, 300, "a player at the dropper");
@@ -34,13 +33,6 @@ namespace Tetramayhem.Tests
             a.torso.Body.Position = new Vector2(x, 0.6f);
             a.wheel.Body.Position = new Vector2(x, -0.4f);
             a.torso.Body.LinearVelocity = a.wheel.Body.LinearVelocity = Vector2.Zero;
-        }
-
-        static Block NewBlock(Vector2 pos, BlockColor color)
-        {
-            Block b = new Block(LevelManager.world, pos, new QBlock { _color = color, _type = BlockType.O });
-            BlockManager._blockList.Add(b);
-            return b;
         }
 
         [Fact]
@@ -104,7 +96,7 @@ namespace Tetramayhem.Tests
             // each kill threw out gibs in the debris world; a green power-up cleans them all
             Assert.InRange(GibsOut(), 3, 6);
             Assert.All(DebrisManager.gibList.Where(g => g.fixture.Body.Enabled), g => Assert.Contains(g.fixture.Body, LevelManager.debrisWorld.BodyList));
-            NewBlock(new Vector2(-8, 3), BlockColor.GREEN).PowerUp();
+            DropperTests.Put(BlockColor.GREEN, new Vector2(-8, 3)).PowerUp();
             Assert.Equal(0, GibsOut());
             Assert.Equal(350 + 1500, p.score);
         }
@@ -152,7 +144,7 @@ namespace Tetramayhem.Tests
 
             // with nobody hurting it, it charges the nearest player and punches the block in its way
             Smasher s2 = EnemyManager.smasherList.Last.Value;
-            Block b = NewBlock(new Vector2(-9, -0.5f), BlockColor.NONE);
+            Block b = DropperTests.Put(BlockColor.NONE, new Vector2(-9, -0.5f));
             s2.Reset(new Vector2(-12, -1));
             Until(() => b.health < 100, 300, "the Smasher to punch the block");
             Assert.Equal(70, b.health);
@@ -174,7 +166,7 @@ namespace Tetramayhem.Tests
             Frames(60);
 
             Squawker w = EnemyManager.squawkerList.First.Value;
-            Block b = NewBlock(p._avatar.position + new Vector2(-2.5f, 2.5f), BlockColor.NONE);
+            Block b = DropperTests.Put(BlockColor.NONE, p._avatar.position + new Vector2(-2.5f, 2.5f));
             w.Reset(p._avatar.position + new Vector2(-5, 5));
             Frames(3);
             Assert.Equal(Squawker.State.PATROL, w.state); // the block hides the player

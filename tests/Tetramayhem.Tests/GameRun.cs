@@ -58,6 +58,34 @@ namespace Tetramayhem.Tests
             Frames(20);
         }
 
+        /// <summary>Taps a control of player One and waits out the menus' repeat timer.</summary>
+        protected static void Press(string control) { Tap(PlayerIndex.One, control); Frames(20); }
+
+        /// <summary>From the main menu, walks right `rights` times and starts that mode.</summary>
+        protected static void StartFromMenu(int rights = 0)
+        {
+            ToMainMenu();
+            for (int i = 0; i < rights; i++) Press("DPadRight");
+            Tap(PlayerIndex.One, "A");
+            Until(() => Tetramayhem.currentGameState == GameState.INGAME && Tetramayhem.gameplayComponent.Enabled && !Tetramayhem.fadeScreen.Enabled, 600, "play");
+        }
+
+        /// <summary>Kills every player and waits for the end-level screen, then A saves the score.</summary>
+        protected static void LoseAndSave()
+        {
+            foreach (Player p in PlayerManager.playersPlayingList.Values) p.health = 0;
+            Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER && Tetramayhem.gameOverScreen.Enabled, 900, "the end-level screen");
+            Assert.False(GameOverScreen.isWin);
+            Press("A");
+            Until(() => Tetramayhem.currentGameState == GameState.HIGHSCORES && !Tetramayhem.fadeScreen.Enabled, 600, "the high scores");
+        }
+
+        /// <summary>A private field of a type or an object.</summary>
+        protected static object Field(Type type, object obj, string name)
+        {
+            return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(obj);
+        }
+
         /// <summary>Presses or lets go a key through SDL's event queue, as the window would get it,
         /// and waits for the game to see it.</summary>
         protected static void Key(int sdlKeycode, bool down)

@@ -9,30 +9,21 @@ namespace Tetramayhem.Tests
 {
     public class HighScoreTests : GameTest
     {
-        static string ScoreFile()
+        internal static string ScoreFile()
         {
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Tetramayhem", "Storage Device", "TetramayhemScores.xml");
         }
 
         static HighScoreData Entry(CurrentSheet sheet, int rank) { return HighScores.scoresToDraw.scoreList[(int)sheet].scoreEntry[rank]; }
 
-        static void Press(string control) { Tap(PlayerIndex.One, control); Frames(20); }
-
         [Fact]
         public void LostGameIsSavedAndTheSheetsAreShown()
         {
             if (InParent()) return;
-            ToMainMenu();
-            Press("A");
-            Until(() => Tetramayhem.currentGameState == GameState.INGAME && Tetramayhem.gameplayComponent.Enabled, 600, "the game");
+            StartFromMenu();
             Frames(30);
             LevelManager.levelScore = 95000;
-            foreach (Player p in PlayerManager.playersPlayingList.Values)
-                p.health = 0;
-            Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER && Tetramayhem.gameOverScreen.Enabled, 900, "the end of the game");
-            Assert.False(GameOverScreen.isWin);
-            Press("A");
-            Until(() => Tetramayhem.currentGameState == GameState.HIGHSCORES && !Tetramayhem.fadeScreen.Enabled, 600, "the high scores");
+            LoseAndSave();
             Frames(20);
 
             HighScoreData second = Entry(CurrentSheet.ARCADE, 1);
@@ -55,8 +46,7 @@ namespace Tetramayhem.Tests
             Until(() => Tetramayhem.currentGameState == GameState.MAINMENU && Tetramayhem.mainMenu.Enabled, 600, "the main menu");
             Frames(20);
             Press("DPadRight");
-            Assert.Equal(SelectedItem.HARDCORE, (SelectedItem)typeof(MainMenu).GetField("currentSelectedItem",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Tetramayhem.mainMenu));
+            Assert.Equal(SelectedItem.HARDCORE, (SelectedItem)Field(typeof(MainMenu), Tetramayhem.mainMenu, "currentSelectedItem"));
         }
 
         [Fact]

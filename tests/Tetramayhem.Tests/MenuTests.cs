@@ -16,10 +16,7 @@ namespace Tetramayhem.Tests
 
         const int Left = 0x40000050, Right = 0x4000004F, Enter = 13, Backspace = 8;
 
-        static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
+        static object Field(object owner, string name) { return Field(owner.GetType(), owner, name); }
 
         static SelectedItem Selected() { return (SelectedItem)Field(Tetramayhem.mainMenu, "currentSelectedItem"); }
 
@@ -28,8 +25,6 @@ namespace Tetramayhem.Tests
             object volume = Field(category, "_volume");
             return volume is float[] shared ? shared[0] : (float)volume;
         }
-
-        static void Press(string control) { Tap(PlayerIndex.One, control); Frames(20); }
 
         static void PressKey(int key) { Key(key, true); Frames(3); Key(key, false); Frames(20); }
 

@@ -18,7 +18,7 @@ namespace Tetramayhem.Tests
         public void StartPausesPlayAndResumeGoesOn()
         {
             if (InParent()) return;
-            PlayTests.StartFromMenu();
+            StartFromMenu();
             Frames(20);
             Press(One, "Start", GameState.PAUSEMENU);
             Assert.True(Tetramayhem.pauseMenu.Enabled);
@@ -35,7 +35,7 @@ namespace Tetramayhem.Tests
         public void OptionsComeBackToThePauseMenuDropOutAndExit()
         {
             if (InParent("One Two")) return;
-            PlayTests.StartFromMenu();
+            StartFromMenu();
             Tap(Two, "Start");
             Frames(20);
             Assert.True(PlayerManager.playersPlayingList.ContainsKey(Two));

@@ -10,30 +10,10 @@ namespace Tetramayhem.Tests
     {
         private const PlayerIndex One = PlayerIndex.One;
 
-        /// <summary>From the main menu, walks right `rights` times and starts that mode.</summary>
-        internal static void StartFromMenu(int rights = 0)
-        {
-            ToMainMenu();
-            for (int i = 0; i < rights; i++) { Tap(One, "DPadRight"); Frames(20); }
-            Tap(One, "A");
-            Until(() => Tetramayhem.currentGameState == GameState.INGAME && Tetramayhem.gameplayComponent.Enabled, 600, "play");
-        }
-
         internal static Avatar AvatarOf(PlayerIndex index)
         {
             Until(() => PlayerManager.playersPlayingList[index]._avatar != null, 900, "the avatar of player " + index);
             return PlayerManager.playersPlayingList[index]._avatar;
-        }
-
-        /// <summary>Kills every player and waits for the end-level screen, then A saves the score.</summary>
-        internal static void LoseAndSave()
-        {
-            foreach (Player p in PlayerManager.playersPlayingList.Values) p.health = 0;
-            Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER, 600, "the end-level screen");
-            Assert.False(GameOverScreen.isWin);
-            Frames(20);
-            Tap(One, "A");
-            Until(() => Tetramayhem.currentGameState == GameState.HIGHSCORES, 300, "the high scores");
         }
 
         [Fact]
@@ -68,7 +48,7 @@ namespace Tetramayhem.Tests
             Assert.Contains(HighScores.scoresToDraw.scoreList[(int)CurrentSheet.ARCADE].scoreEntry,
                 e => e.score == GameplayComponent.totalScore && e.playerOneName == "Player One" && e.totalPlayers == 1);
             Assert.True(HighScores.scoresToDraw.arcadeCompleted);
-            Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "Tetramayhem", "Storage Device", "TetramayhemScores.xml")));
+            Assert.True(File.Exists(HighScoreTests.ScoreFile()));
         }
 
         /// <summary>Holds the avatars at height y for some frames.</summary>
