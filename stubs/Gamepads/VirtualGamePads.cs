@@ -7,6 +7,7 @@
 // Frames count the game's Update calls (the first is frame 1). Blank lines and lines starting with '#' are skipped.
 // Buttons: A B X Y Back Start LeftShoulder RightShoulder LeftStick RightStick DPadUp DPadDown DPadLeft DPadRight (1 down, 0 up).
 // Axes: LeftX LeftY RightX RightY (-1..1, up positive), LeftTrigger RightTrigger (0..1).
+// Connected 0 unplugs the player's controller, Connected 1 plugs a new one in (it takes the first free pad, as a real one does).
 // Without the variable nothing is attached and real controllers work as before.
 
 using System;
@@ -40,7 +41,17 @@ namespace Tetramayhem
         [DllImport(SdlLibrary)]
         private static extern int SDL_JoystickAttachVirtualEx(ref VirtualJoystickDesc desc);
         [DllImport(SdlLibrary)]
+        private static extern int SDL_JoystickDetachVirtual(int deviceIndex);
+        [DllImport(SdlLibrary)]
         private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport(SdlLibrary)]
+        private static extern void SDL_JoystickClose(IntPtr joystick);
+        [DllImport(SdlLibrary)]
+        private static extern int SDL_JoystickInstanceID(IntPtr joystick);
+        [DllImport(SdlLibrary)]
+        private static extern int SDL_JoystickGetDeviceInstanceID(int deviceIndex);
+        [DllImport(SdlLibrary)]
+        private static extern int SDL_NumJoysticks();
         [DllImport(SdlLibrary)]
         private static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
         [DllImport(SdlLibrary)]
@@ -94,7 +105,7 @@ namespace Tetramayhem
                 if (text.Length == 0 || text.StartsWith("#"))
                     continue;
                 string[] parts = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length != 4 || (Array.IndexOf(sdlButtons, parts[2]) < 0 && Array.IndexOf(sdlAxes, parts[2]) < 0))
+                if (parts.Length != 4 || (Array.IndexOf(sdlButtons, parts[2]) < 0 && Array.IndexOf(sdlAxes, parts[2]) < 0 && parts[2] != "Connected"))
                     throw new FormatException("Bad line in " + path + ": " + line);
                 Change change = new Change();
                 change.frame = int.Parse(parts[0], CultureInfo.InvariantCulture);
@@ -107,18 +118,36 @@ namespace Tetramayhem
 
             pads = new IntPtr[script.Count == 0 ? 0 : script.Max(c => c.player) + 1];
             for (int i = 0; i < pads.Length; i++)
-            {
-                VirtualJoystickDesc desc = new VirtualJoystickDesc();
-                desc.version = 1;
-                desc.type = 1; // SDL_JOYSTICK_TYPE_GAMECONTROLLER
-                desc.naxes = 6;
-                desc.nbuttons = 15;
-                int device = SDL_JoystickAttachVirtualEx(ref desc);
-                if (device >= 0)
-                    pads[i] = SDL_JoystickOpen(device);
-                if (pads[i] == IntPtr.Zero)
-                    throw new InvalidOperationException("Virtual controller: " + Marshal.PtrToStringUTF8(SDL_GetError()));
-            }
+                pads[i] = Plug();
+        }
+
+        /// <summary>
+        /// Attaches and opens one more virtual game controller.
+        /// </summary>
+        private static IntPtr Plug()
+        {
+            VirtualJoystickDesc desc = new VirtualJoystickDesc();
+            desc.version = 1;
+            desc.type = 1; // SDL_JOYSTICK_TYPE_GAMECONTROLLER
+            desc.naxes = 6;
+            desc.nbuttons = 15;
+            int device = SDL_JoystickAttachVirtualEx(ref desc);
+            IntPtr pad = device >= 0 ? SDL_JoystickOpen(device) : IntPtr.Zero;
+            if (pad == IntPtr.Zero)
+                throw new InvalidOperationException("Virtual controller: " + Marshal.PtrToStringUTF8(SDL_GetError()));
+            return pad;
+        }
+
+        /// <summary>
+        /// Detaches and closes a virtual game controller.
+        /// </summary>
+        private static void Unplug(IntPtr pad)
+        {
+            int id = SDL_JoystickInstanceID(pad);
+            for (int device = SDL_NumJoysticks() - 1; device >= 0; device--)
+                if (SDL_JoystickGetDeviceInstanceID(device) == id)
+                    SDL_JoystickDetachVirtual(device);
+            SDL_JoystickClose(pad);
         }
 
         /// <summary>
@@ -148,6 +177,17 @@ namespace Tetramayhem
         private void Apply(int player, string control, float value)
         {
             IntPtr pad = pads[player];
+            if (control == "Connected")
+            {
+                if (value == 0 && pad != IntPtr.Zero)
+                {
+                    Unplug(pad);
+                    pads[player] = IntPtr.Zero;
+                }
+                else if (value != 0 && pad == IntPtr.Zero)
+                    pads[player] = Plug();
+                return;
+            }
             int axis = Array.IndexOf(sdlAxes, control);
             if (axis < 0)
                 SDL_JoystickSetVirtualButton(pad, Array.IndexOf(sdlButtons, control), (byte)(value != 0 ? 1 : 0));

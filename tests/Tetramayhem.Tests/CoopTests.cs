@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -10,11 +9,6 @@ namespace Tetramayhem.Tests
     public class CoopTests : GameTest
     {
         private const PlayerIndex One = PlayerIndex.One, Two = PlayerIndex.Two;
-
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern int SDL_JoystickDetachVirtual(int deviceIndex);
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
 
         [Fact]
         public void PlayerTwoPressesStartAndDropsIn()
@@ -74,13 +68,13 @@ namespace Tetramayhem.Tests
             Game game = GameRun.current.Game;
 
             // Player Three is not playing: losing that pad changes nothing.
-            Assert.Equal(0, SDL_JoystickDetachVirtual(2));
+            Set(PlayerIndex.Three, "Connected", 0);
             Until(() => !GamePad.GetState(PlayerIndex.Three).IsConnected, 30, "pad Three to go");
             Frames(10);
             Assert.True(Tetramayhem.gameplayComponent.Enabled);
             Assert.Equal(0, Field(typeof(Tetramayhem), game, "warningFlag"));
 
-            Assert.Equal(0, SDL_JoystickDetachVirtual(1));
+            Set(Two, "Connected", 0);
             Until(() => !GamePad.GetState(Two).IsConnected, 30, "pad Two to go");
             Frames(2);
             double time = LevelManager.levelTime;
@@ -94,7 +88,7 @@ namespace Tetramayhem.Tests
             Assert.Equal(GameState.INGAME, Tetramayhem.currentGameState);
 
             // A pad plugged in again takes the free place of Two, and play goes on.
-            Assert.Equal(1, SDL_JoystickAttachVirtual(1, 6, 15, 0));
+            Set(Two, "Connected", 1);
             Until(() => Tetramayhem.gameplayComponent.Enabled, 30, "play to go on");
             Assert.Equal(0, Field(typeof(Tetramayhem), game, "warningFlag"));
             Frames(2);
