@@ -48,6 +48,15 @@ namespace Tetramayhem.Tests
             Tap(PlayerIndex.One, "LeftTrigger", 4);
             Block b = Assert.Single(BlockManager._blockList);
             Frames(60);
+            // the laser sight reaches from the gun to the block a few metres off and stops at its side
+            Until(() => b._body.Position.Y < 0.1f && b._body.LinearVelocity.Length() < 0.1f, 120, "the block to land");
+            Set(PlayerIndex.One, "RightX", -1);
+            Set(PlayerIndex.One, "RightY", -0.4f);
+            Frames(3);
+            float sight = (float)Field(typeof(Avatar), a, "laserLengthRatio") * (float)Field(typeof(Avatar), null, "laserLengthMax");
+            Assert.InRange((a.gunPos + a._aimVector * sight).X - b._body.Position.X, 0.9f, 1.1f);
+            Set(PlayerIndex.One, "RightX", 0);
+            Set(PlayerIndex.One, "RightY", 0);
             Set(PlayerIndex.One, "LeftX", -1);
             Until(() => a.position.X < 2.5f, 120, "the avatar to walk back");
             Set(PlayerIndex.One, "LeftX", 0);

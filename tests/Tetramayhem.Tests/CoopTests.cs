@@ -18,8 +18,7 @@ namespace Tetramayhem.Tests
             Frames(20);
             // The HUD flashes "Player Two Press Start" while Two's pad is connected and Two is not playing.
             object flash = Field(typeof(HudManager), null, "flashTimer");
-            Frames(5);
-            Assert.NotEqual(flash, Field(typeof(HudManager), null, "flashTimer"));
+            Until(() => !flash.Equals(Field(typeof(HudManager), null, "flashTimer")), 60, "the flash"); // it counts drawn frames
 
             Tap(Two, "Start");
             Player two = PlayerManager.playersPlayingList[Two];
@@ -52,7 +51,7 @@ namespace Tetramayhem.Tests
             avatar.wheel.Body.Position = new Vector2(30, 0);
             Until(() => two.offCameraTimer > 0, 300, "the off-camera arrow");
             float health = two.health;
-            Until(() => { if (two._avatar != null) health = two.health; return two._avatar == null; }, 900, "the fall back to the dropper");
+            Until(() => { if (two._avatar != null) health = two.health; return two._avatar == null; }, 3600, "the fall back to the dropper"); // 180 drawn frames
             Assert.Equal(health - 20, two.health);
             Assert.Contains(two, BlockManager._dropQueue);
             Assert.Equal(0, two.offCameraTimer);
