@@ -146,6 +146,7 @@ namespace Tetramayhem
             wheelJoint = JointFactory.CreateRevoluteJoint(LevelManager.world, torso.Body, wheel.Body, Vector2.Zero);
             wheelJoint.MotorEnabled = true;
             torso.Body.Position = pos;
+            wheel.Body.Position = pos - wheelOffset;
             position = torso.Body.Position;
             player = _player;
             _jumpButtonDown = false;
@@ -467,7 +468,7 @@ namespace Tetramayhem
                 }
                 laserFlag += gameTime.ElapsedGameTime.Milliseconds;
             }
-            if (laserFlag >= Avatar._MAXLASER)
+            if (laserFlag >= Avatar._MAXLASER || (!IRLing && laserFlag > 0))
             {
                 Tetramayhem.gameplayBgmCue.Resume();
                 laserFlag = 0;
@@ -641,7 +642,7 @@ namespace Tetramayhem
             float meleeRotation;
             if (meleeDrawTimer > 0)
             {
-                meleeFrame = (5 - meleeDrawTimer) / 2;
+                meleeFrame = (_meleeDrawTiming - meleeDrawTimer) / 2;
                 meleeDrawTimer--;
                 meleeRotation = (float)(-Math.Asin(Math.Sin(_aimDirection)));
                 if (facing == Facing.RIGHT)
@@ -674,7 +675,7 @@ namespace Tetramayhem
                     {
                         //near overlay
                         spriteBatch.Draw(Graphics.playerNearPickHold.textures[(int)player.index], _armsDrawPosFarSide, null,
-                      Color.White, 0, Graphics.playerNearPickHold.origin + _flippedArmsOriginOffset, Graphics.playerFarPickHold.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
+                      Color.White, 0, Graphics.playerNearPickHold.origin + _flippedArmsOriginOffset, Graphics.playerNearPickHold.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                     }
                 }
                 else
@@ -689,7 +690,7 @@ namespace Tetramayhem
                     {
                         //near overlay
                         spriteBatch.Draw(Graphics.playerNearPickDangle.textures[(int)player.index], _armsDrawPosFarSide, null,
-                      Color.White, 0, Graphics.playerNearPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerFarPickDangle.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
+                      Color.White, 0, Graphics.playerNearPickDangle.origin + _flippedArmsOriginOffset, Graphics.playerNearPickDangle.scale * Tetramayhem.SCALE, flipX, Graphics._playerDepthBase + _nearArmDepth);
                     }
                 }
             }

@@ -38,7 +38,7 @@ namespace Tetramayhem
         private const int _shotgunPellets = 20;
         private const float _shotgunAngleRange = (40.0f / 180.0f) * (float)Math.PI;
         private const float shotgunAngleVariance = _shotgunAngleRange / (_shotgunPellets - 1);
-        private const float shotgunAngleOffset = -(shotgunAngleVariance * _shotgunPellets / 2.0f);
+        private const float shotgunAngleOffset = -(_shotgunAngleRange / 2.0f);
 
         private const float _meleeRange = 2.5f;
         private const float _meleeForce = 750;
@@ -147,7 +147,7 @@ namespace Tetramayhem
                         }
                         else
                         {
-                            _fixtureDistance = Util.Distance(origin, _fixture.Body.Position);
+                            _fixtureDistance = Util.Distance(origin, _fixturesHit[_fixture]);
                             int i = 0;
                             for (; i < orderedFixtures.Count; i++)
                             {
@@ -252,11 +252,12 @@ namespace Tetramayhem
         {
             bool hit = false;
             float _angle = (float)Math.Atan2(_aimVector.Y, _aimVector.X) + meleeAngleOffset;
+            Vector2 _rayVector;
             for (int i = 0; i < _meleeRays; i++)
             {
-                _aimVector.X = (float)Math.Cos(_angle);
-                _aimVector.Y = (float)Math.Sin(_angle);
-                LevelManager.world.RayCast(_meleeHitCallback, origin, origin + _aimVector * _meleeRange);
+                _rayVector.X = (float)Math.Cos(_angle);
+                _rayVector.Y = (float)Math.Sin(_angle);
+                LevelManager.world.RayCast(_meleeHitCallback, origin, origin + _rayVector * _meleeRange);
                 _angle += meleeAngleVariance;
             }
 

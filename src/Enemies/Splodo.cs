@@ -121,6 +121,7 @@ namespace Tetramayhem
         public override void Reset(Vector2 _position)
         {
             base.Reset(_position);
+            explodeTimer = 0;
             //facing
             if (position.X >= 0)
             {

@@ -97,6 +97,7 @@ namespace Tetramayhem
             if (!exploded)
             {
                 exploded = true;
+                pos = fixture.Body.Position;
                 Weapons.Explode(pos, _radius, _force, _playerDamage, firedBy, false);
                 Weapons.DrawSmallExplosion(pos);
                 Die();

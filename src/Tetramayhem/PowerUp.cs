@@ -52,7 +52,10 @@ namespace Tetramayhem
             pos = _pos;
 
             if (DebrisManager.powerUpList.Count == DebrisManager._MAXPOWERUPS)
+            {
                 DebrisManager.powerUpList[0].Die();
+                DebrisManager.powerUpList.RemoveAt(0);
+            }
 
             DebrisManager.powerUpList.Add(this);
         }

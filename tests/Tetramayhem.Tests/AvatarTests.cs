@@ -12,8 +12,13 @@ namespace Tetramayhem.Tests
         {
             StartFromMenu();
             Player one = PlayerManager.playersPlayingList[PlayerIndex.One];
-            Tap(PlayerIndex.One, "LeftTrigger", 4);
-            Assert.NotNull(one._avatar);
+            Set(PlayerIndex.One, "LeftTrigger", 1);
+            Frames(4);
+            Set(PlayerIndex.One, "LeftTrigger", 0);
+            Until(() => one._avatar != null, 3, "the drop");
+            // dropped whole: the wheel under the torso, where their joint holds it
+            Assert.InRange(Vector2.Distance(one._avatar.torso.Body.Position - Avatar.wheelOffset, one._avatar.wheel.Body.Position), 0, 0.001f);
+            Frames(2);
             Until(() => one._avatar._onGround, 200, "the avatar to land");
             Frames(10);
             return one._avatar;
@@ -72,6 +77,12 @@ namespace Tetramayhem.Tests
             Frames(40);
             Tap(PlayerIndex.One, "RightShoulder");
             Assert.Equal(64, b.health);
+
+            // a melee pushes what it hits along the aim, not along its last ray
+            Block c = DropperTests.Put(BlockColor.NONE, new Vector2(-8, 8));
+            Weapons.MeleeAttack(c._body.Position - new Vector2(2, 0), Vector2.UnitX, a.player);
+            Frames(1);
+            Assert.True(c._body.LinearVelocity.X > 1 && c._body.LinearVelocity.Y < 0, "pushed at " + c._body.LinearVelocity);
         }
 
         [Fact]
@@ -104,13 +115,21 @@ namespace Tetramayhem.Tests
                 b.Die();
             }
 
-            // the last round gives back the level's weapon
+            // the last round gives back the level's weapon; the laser beam cut short gives back the music
             a.ChangeWeapon(Weapon.SMG);
             a.currAmmo = 1;
             Frames(32);
+            Assert.True(a.laserThemeOff);
+            Assert.Equal(0, a.laserFlag);
             Tap(PlayerIndex.One, "RightTrigger");
             Assert.Equal(Weapon.PISTOL, a.currWeapon);
             Assert.Equal(int.MaxValue, a.currAmmo);
+
+            // a grenade that hits before it has moved blows up where it is
+            Block target = DropperTests.Put(BlockColor.NONE, new Vector2(-8, 1));
+            new Grenade(target._body.Position, 0, Vector2.Zero, a.player);
+            Frames(1);
+            Assert.Equal(target._body.Position.X, ((Vector2)Field(typeof(ExplosionRadius), DebrisManager.explosionList.Last(), "position")).X, 1);
         }
 
         [Fact]
@@ -149,7 +168,11 @@ namespace Tetramayhem.Tests
             Avatar a = Land();
             Player one = a.player;
             Goo goo = DebrisManager.gooList.Peek();
+            goo.Reset(a.position + new Vector2(0, 10), new Vector2(5, 5));
+            Frames(5);
+            goo.Die(); // gone in flight, then thrown again from rest
             goo.Reset(a.position, Vector2.Zero);
+            Assert.Equal(Vector2.Zero, goo.fixture.Body.LinearVelocity);
             Frames(60);
             Assert.InRange(one.health, 94, 99);
             goo.Die();

@@ -118,6 +118,9 @@ namespace Tetramayhem.Tests
             if (InParent()) return;
             StartFromMenu();
             BlockManager.dropPlayer();
+            Avatar a = PlayerManager.playersPlayingList[PlayerIndex.One]._avatar;
+            Until(() => a._onGround, 300, "the avatar to land");
+            Frames(60); // the camera, and with it the dropper, comes to rest
             Block grey = Put(BlockColor.GREY, new Vector2(-10, 0)), plain = Put(BlockColor.NONE, new Vector2(10, 0));
             Frames(5);
             Block glued = null;

@@ -43,7 +43,10 @@ namespace Tetramayhem
             fixture.Friction = .5f;
 
             if (DebrisManager.bombList.Count == 10)
+            {
                 DebrisManager.bombList[0].Die();
+                DebrisManager.bombList.RemoveAt(0);
+            }
 
             DebrisManager.bombList.Add(this);
         }

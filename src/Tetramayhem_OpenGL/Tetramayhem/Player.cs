@@ -159,9 +159,9 @@ namespace Tetramayhem
                     }
                 }
                 combo = 0;
-
-                if (owTimer > 0) owTimer--;
             }
+
+            if (owTimer > 0) owTimer--;
         }
 
         public void DropOut()
@@ -175,6 +175,7 @@ namespace Tetramayhem
         {
             if (_avatar != null)
             {
+                if (_avatar.laserFlag > 0) Tetramayhem.gameplayBgmCue.Resume(); //its beam stops here
                 if (LevelManager.world.BodyList.Contains(_avatar.torso.Body))
                 {
                     LevelManager.world.RemoveBody(_avatar.torso.Body);

@@ -71,6 +71,7 @@ namespace Tetramayhem
             fixture.Body.Rotation = -(float)Math.Atan2(_force.Y, _force.X);
             fixture.Friction = _FRICTION;
             fixture.Body.Position = _pos;
+            fixture.Body.ResetDynamics();
             fixture.Body.ApplyForce(_force);
 
             if (Util.CoinFlip()) drawFlipped = true;
