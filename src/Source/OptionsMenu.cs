@@ -103,14 +103,14 @@ namespace Tetramayhem
                         && sfxNotch > 0)
                     {
                         sfxNotch -= 15;
-                        soundVolume = MathHelper.Clamp(soundVolume - 0.033f, 0f, 1f);
+                        soundVolume = sfxNotch / 450f;
                     }
                     if ((Controllers.curr[PauseMenu.playerPaused].ThumbSticks.Left.X > 0 || keyboardState.IsKeyDown(Keys.Right)
                         || Controllers.curr[PauseMenu.playerPaused].IsButtonDown(Buttons.DPadRight))
                         && sfxNotch < 450)
                     {
                         sfxNotch += 15;
-                        soundVolume = MathHelper.Clamp(soundVolume + 0.033f, 0f, 1f);
+                        soundVolume = sfxNotch / 450f;
                     }
                     break;
                 case Option.MUSIC:
@@ -119,14 +119,14 @@ namespace Tetramayhem
                         && musicNotch > 0)
                     {
                         musicNotch -= 15;
-                        musicVolume = MathHelper.Clamp(musicVolume - 0.033f, 0f, 1f);
+                        musicVolume = musicNotch / 450f;
                     }
                     if ((Controllers.curr[PauseMenu.playerPaused].ThumbSticks.Left.X > 0 || keyboardState.IsKeyDown(Keys.Right)
                         || Controllers.curr[PauseMenu.playerPaused].IsButtonDown(Buttons.DPadRight))
                         && musicNotch < 450)
                     {
                         musicNotch += 15;
-                        musicVolume = MathHelper.Clamp(musicVolume + 0.033f, 0f, 1f);
+                        musicVolume = musicNotch / 450f;
                     }
                     break;
             }

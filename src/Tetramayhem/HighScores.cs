@@ -85,9 +85,10 @@ namespace Tetramayhem
             StorageContainer container = device.EndOpenContainer(result);
             result.AsyncWaitHandle.Close();
             string filename = "TetramayhemScores.xml";
+            Stream stream = null;
             try
             {
-                Stream stream = container.OpenFile(filename, FileMode.Open);
+                stream = container.OpenFile(filename, FileMode.Open);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(ScoreManager));
 
@@ -108,6 +109,7 @@ namespace Tetramayhem
             catch (InvalidOperationException e)
             {
                 Console.WriteLine(e);
+                stream.Close();
                 container.Dispose();
                 return (HighScores.dummyScores);
                 //error when existing save is invalid
@@ -149,7 +151,7 @@ namespace Tetramayhem
 
         public static void UpdateArcade(ScoreManager scoreManager, string playerName, int numPlayers, double score)
         {
-            for(int i = 0; i < HighScores._SCORELISTLENGTH-1; i++)
+            for(int i = 0; i < HighScores._SCORELISTLENGTH; i++)
             {
                 if(score > scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].score)
                 {
@@ -158,9 +160,8 @@ namespace Tetramayhem
                     scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].playerOneName = playerName;
                     scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[i].totalPlayers = numPlayers;
 
-                    int count = i + 1;
-                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count];
-                    scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count] = prev;
+                    int count = i;
+                    HighScoreData next = prev;
                     while (count + 1 < 10)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count + 1];
@@ -176,7 +177,7 @@ namespace Tetramayhem
 
         public static void UpdateHardcore(ScoreManager scoreManager, string playerName, int numPlayers, double score)
         {
-            for (int i = 0; i < HighScores._SCORELISTLENGTH - 1; i++)
+            for (int i = 0; i < HighScores._SCORELISTLENGTH; i++)
             {
                 if (score > scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].score)
                 {
@@ -185,9 +186,8 @@ namespace Tetramayhem
                     scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].playerOneName = playerName;
                     scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[i].totalPlayers = numPlayers;
 
-                    int count = i + 1;
-                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count];
-                    scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count] = prev;
+                    int count = i;
+                    HighScoreData next = prev;
                     while (count + 1 < 10)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count + 1];
@@ -202,7 +202,7 @@ namespace Tetramayhem
 
         public static void UpdateSurvival(ScoreManager scoreManager, string playerName, int numPlayers, double score)
         {
-            for (int i = 0; i < HighScores._SCORELISTLENGTH - 1; i++)
+            for (int i = 0; i < HighScores._SCORELISTLENGTH; i++)
             {
                 if (score > scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].score)
                 {
@@ -211,9 +211,8 @@ namespace Tetramayhem
                     scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].playerOneName = playerName;
                     scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[i].totalPlayers = numPlayers;
 
-                    int count = i + 1;
-                    HighScoreData next = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count];
-                    scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count] = prev;
+                    int count = i;
+                    HighScoreData next = prev;
                     while (count + 1 < 10)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count + 1];
@@ -453,8 +452,6 @@ namespace Tetramayhem
                 GameOverScreen.fadeIn = OptionsMenu.musicVolume;
                 Tetramayhem.musicCategory.SetVolume(GameOverScreen.fadeIn);
             }
-
-            opTimer += gameTime.ElapsedGameTime.Milliseconds;
 
             //Right View Change
             if (opTimer >= Tetramayhem._OPTIONTIMER

@@ -77,6 +77,15 @@ namespace Tetramayhem.Tests
 
             table = UpdateScores(table, GameMode.ARCADE, true, "Player One", 1, 5, 1f);
             Assert.Equal(arcade, Array.ConvertAll(table.scoreList[0].scoreEntry, e => e.score)); // too low for the table
+
+            // a score that beats only the last entry takes its place, on each sheet
+            foreach (GameMode mode in new[] { GameMode.ARCADE, GameMode.HARDCORE, GameMode.SURVIVAL })
+            {
+                HighScoreData[] entries = table.scoreList[(int)mode].scoreEntry;
+                double eighth = entries[8].score, last = entries[9].score;
+                table = UpdateScores(table, mode, true, "Player Four", 4, last + 1, 1f);
+                Assert.Equal(("Player Four", last + 1, eighth), (entries[9].playerOneName, entries[9].score, entries[8].score));
+            }
         }
 
         [Fact]

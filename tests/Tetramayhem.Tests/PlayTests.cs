@@ -27,6 +27,14 @@ namespace Tetramayhem.Tests
             Assert.Equal(8f, LevelManager.currLevel.goal);
             AvatarOf(One);
 
+            // the space bar is no score key
+            double before = GameplayComponent.totalScore;
+            Key(' ', true);
+            Frames(5);
+            Key(' ', false);
+            Assert.Equal(before, GameplayComponent.totalScore);
+            Assert.Equal(0, PlayerManager.playersPlayingList[One].score);
+
             LevelManager.levelScore = 60000;
             LevelManager.levelWin = true;
             Until(() => Tetramayhem.currentGameState == GameState.GAMEOVER && Tetramayhem.gameOverScreen.Visible, 10, "the end-level screen");

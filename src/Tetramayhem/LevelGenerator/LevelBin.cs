@@ -45,7 +45,7 @@ namespace Tetramayhem
                     standardTypes, standardColors, Weapon.PISTOL, LevelGoal.CLIMB, GroundType.FLAT, 3);
 
                 // LEVEL FIESTA: "Make My Day"
-                levels[1][0] = new Level("Make My Day", FIESTAMP, HIGHMAXAMP, HIGHFREQ, 25000, levelZeroEnemies,
+                levels[1][0] = new Level("Make My Day", FIESTAMP, HIGHMAXAMP, HIGHFREQ, 25000, fiestaEnemies,
                     standardTypes, fiestaColors, Weapon.MAGNUM, LevelGoal.SCORE, GroundType.FLAT, 5);
                   levels[1][0].hint = "Magnums and lots of Squibs!";
 

@@ -100,7 +100,7 @@ namespace Tetramayhem
             Controllers.Update();
 
             KeyboardState aa = Keyboard.GetState();
-            if (aa.IsKeyDown(Keys.Space))
+            if (aa.IsKeyDown(Keys.Space) && System.Diagnostics.Debugger.IsAttached)
             {
                 totalScore += 12300;
                 PlayerManager.playersPlayingList[PlayerIndex.One].score += 12300;
