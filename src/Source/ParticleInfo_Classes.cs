@@ -76,7 +76,7 @@ namespace Tetramayhem
             _startScaleBase = new Vector2(0.07f, 0.07f);
             _startScaleOffsetMax = new Vector2(0.02f, 0.02f);
             _startAlphaBase = 0.9f;
-            _startAlphaBase = 0.1f;
+            _startAlphaOffsetMax = 0.1f;
             _startFadeRateBase = 0.0013f;
         }
 

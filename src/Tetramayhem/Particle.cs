@@ -62,6 +62,8 @@ namespace Tetramayhem
         public void InitializePart()
         {
             dead = false;
+            spriteFlipped = false;
+            rotFlipped = false;
 
             if (particleTypes[type]._spriteFlip)
             {
@@ -75,7 +77,7 @@ namespace Tetramayhem
 
             tint = particleTypes[type]._tint;
 
-            velocity.X = Util.getRandomFloat(particleTypes[type]._startVelBase.X, particleTypes[type]._startVelOffsetMax.Y);
+            velocity.X = Util.getRandomFloat(particleTypes[type]._startVelBase.X, particleTypes[type]._startVelOffsetMax.X);
             if (particleTypes[type]._velXCanFlip)
             {
                 if (Util.CoinFlip())
@@ -94,7 +96,7 @@ namespace Tetramayhem
 
             if (particleTypes[type]._rotBasedOnVel)
             {
-                rot = (float)Math.Atan2(velocity.X, velocity.Y);
+                rot = (float)Math.Atan2(-velocity.Y, velocity.X);
             }
             else
             {
@@ -113,7 +115,7 @@ namespace Tetramayhem
             scale.X = Util.getRandomFloat(particleTypes[type]._startScaleBase.X, particleTypes[type]._startScaleOffsetMax.X);
             if (particleTypes[type]._keepScaleRatio)
             {
-                scale.Y = Util.getRandomFloat(particleTypes[type]._startScaleBase.X, particleTypes[type]._startScaleOffsetMax.X);
+                scale.Y = scale.X * particleTypes[type]._startScaleBase.Y / particleTypes[type]._startScaleBase.X;
             }
             else
             {
@@ -158,7 +160,7 @@ namespace Tetramayhem
         public void AddVelocity(Vector2 _vel)
         {
             float theta = (float)Math.Atan2(_vel.Y, _vel.X);
-            velocity.X = Util.getRandomFloat((float)Math.Cos(theta) * particleTypes[type]._addVelMag + particleTypes[type]._startVelBase.X, particleTypes[type]._startVelOffsetMax.Y);
+            velocity.X = Util.getRandomFloat((float)Math.Cos(theta) * particleTypes[type]._addVelMag + particleTypes[type]._startVelBase.X, particleTypes[type]._startVelOffsetMax.X);
             velocity.Y = Util.getRandomFloat((float)Math.Sin(theta) * particleTypes[type]._addVelMag + particleTypes[type]._startVelBase.Y, particleTypes[type]._startVelOffsetMax.Y);
         }
 
@@ -178,7 +180,7 @@ namespace Tetramayhem
             scale.X = Util.getRandomFloat(_scale.X, particleTypes[type]._startScaleOffsetMax.X * (_scale.X / particleTypes[type]._startScaleBase.X));
             if (particleTypes[type]._keepScaleRatio)
             {
-                scale.Y = Util.getRandomFloat(_scale.X, particleTypes[type]._startScaleOffsetMax.X * (_scale.X / particleTypes[type]._startScaleBase.X));
+                scale.Y = scale.X * particleTypes[type]._startScaleBase.Y / particleTypes[type]._startScaleBase.X;
             }
             else
             {
@@ -408,7 +410,7 @@ namespace Tetramayhem
                     break;
                 }
             }
-            part = particleTypes[type].instances[0];
+            if (!part.dead) part = particleTypes[type].instances[0];
 
             particleTypes[type].instances.Remove(part);
             part.InitializePart();

@@ -446,7 +446,6 @@ namespace Tetramayhem
         public static void DrawBackground(SpriteBatch spriteBatch, bool mainMenu)
         {
             spriteBatch.End();
-            BackgroundParticleUpdate();
 
             float camY = _cameraCenter.Y;
             float vertOffset = 0;
