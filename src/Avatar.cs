@@ -15,7 +15,7 @@ using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.Controllers;
 using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Dynamics.Joints;
-using FarseerPhysics.Struct;
+using FarseerPhysics.Common;
 
 namespace Tetramayhem
 {

@@ -277,8 +277,3 @@ namespace FarseerPhysics.Controllers
 {
     internal static class ControllersPlaceholder { }
 }
-
-namespace FarseerPhysics.Struct
-{
-    internal static class StructPlaceholder { }
-}
