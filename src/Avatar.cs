@@ -414,10 +414,10 @@ namespace Tetramayhem
                 canMelee = false;
                 meleeTimer = _meleeTiming;
                 meleeDrawTimer = _meleeDrawTiming;
-                bool didKill = Weapons.MeleeAttack(shoulderPos, _aimVector, player);
+                bool hitBlock = Weapons.MeleeAttack(shoulderPos, _aimVector, player);
                 Tetramayhem.soundBank.PlayCue("MeleeSwing");
                 //rumble
-                if (didKill) player.meleeRumbleTimer = 200f;
+                if (hitBlock) player.meleeRumbleTimer = 200f;
             }
 
             //note: CANNOT fire more than once per frame

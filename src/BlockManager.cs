@@ -50,7 +50,7 @@ namespace Tetramayhem {
 
         public static Vector2 rightHolderPos = new Vector2(dropperRightLimit, 0f);
 
-        private static float blockDropperYOffest = 7f;
+        private static float blockDropperYOffset = 7f;
 
         private static int dropChargeFlag = 1;
 
@@ -164,7 +164,7 @@ namespace Tetramayhem {
                 _deadBlocks = new List<Block>();
                 clearDead = false;
             }
-            _blockDropperPosition.Y = Camera._cameraCenter.Y + blockDropperYOffest;
+            _blockDropperPosition.Y = Camera._cameraCenter.Y + blockDropperYOffset;
             leftHolderPos.Y = _blockDropperPosition.Y;
             rightHolderPos.Y = _blockDropperPosition.Y;
             if (blockTimer < timeBetweenBlocks)
@@ -258,7 +258,7 @@ namespace Tetramayhem {
                 leftTrigTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (leftTrigTime >= leftTrigSmashBound) {
                     dropChargeFlag = 1;
-                    if (isQ())
+                    if (isQBlockNext())
                         smashBlock();
                     else
                         dropPlayer();
@@ -269,7 +269,7 @@ namespace Tetramayhem {
                     Tetramayhem.weakDropper = Tetramayhem.soundBank.GetCue("BlockWeakFire");
                     Tetramayhem.weakDropper.Play();
                     dropChargeFlag = 1;
-                    if (isQ()) {
+                    if (isQBlockNext()) {
                         makeBlock();
                     }
                     else
@@ -281,7 +281,7 @@ namespace Tetramayhem {
             }
         }
 
-        private static bool isQ() {
+        private static bool isQBlockNext() {
             return _dropQueue.First() is QBlock;
         }
 

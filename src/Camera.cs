@@ -134,22 +134,22 @@ namespace Tetramayhem
 
         static void SetTarget()
         {
-            Vector2 _avaggy = Vector2.Zero;
+            Vector2 _averagePosition = Vector2.Zero;
             int count = 0;
 
             foreach (Player _user in PlayerManager.playersPlayingList.Values)
             {
                 if (_user._avatar != null)
                 {
-                    _avaggy += _user._avatar.position;
+                    _averagePosition += _user._avatar.position;
                     count++;
                 }
             }
 
             if (count > 0)
             {
-                _avaggy /= count; //Get average
-                target = _avaggy; //set target
+                _averagePosition /= count; //Get average
+                target = _averagePosition; //set target
             }
             else
             {
@@ -160,57 +160,57 @@ namespace Tetramayhem
 
         static void MoveToTarget()
         {
-            Vector2 _oldMoveSpeed = target - _cameraCenter; //difference between target and camera
+            Vector2 _moveRatio = target - _cameraCenter; //difference between target and camera
 
             _moveX = true;
             _moveY = true;
 
-            if (Math.Abs(_oldMoveSpeed.X) < _moveBuffer.X)
+            if (Math.Abs(_moveRatio.X) < _moveBuffer.X)
             {
                 _moveX = false;
-                _oldMoveSpeed.X = 0;
+                _moveRatio.X = 0;
             }
-            if (Math.Abs(_oldMoveSpeed.Y) < _moveBuffer.Y)
+            if (Math.Abs(_moveRatio.Y) < _moveBuffer.Y)
             {
                 _moveY = false;
-                _oldMoveSpeed.Y = 0;
+                _moveRatio.Y = 0;
             }
             if (!_moveX && !_moveY) return;
 
             if (_moveX)
             {
-                if (_oldMoveSpeed.X < 0)
-                    _oldMoveSpeed.X += _moveBuffer.X;
+                if (_moveRatio.X < 0)
+                    _moveRatio.X += _moveBuffer.X;
                 else
-                    _oldMoveSpeed.X -= _moveBuffer.X;
+                    _moveRatio.X -= _moveBuffer.X;
             }
             if (_moveY)
             {
-                if (_oldMoveSpeed.Y < 0)
-                    _oldMoveSpeed.Y += _moveBuffer.Y;
+                if (_moveRatio.Y < 0)
+                    _moveRatio.Y += _moveBuffer.Y;
                 else
-                    _oldMoveSpeed.Y -= _moveBuffer.Y;
+                    _moveRatio.Y -= _moveBuffer.Y;
             }
 
             if (_moveX)
             {
-                _oldMoveSpeed.X = _oldMoveSpeed.X / _moveAccelRatio.X;
-                if (_oldMoveSpeed.X > 1)
-                    _oldMoveSpeed.X = 1;
-                else if (_oldMoveSpeed.X < -1)
-                    _oldMoveSpeed.X = -1;
+                _moveRatio.X = _moveRatio.X / _moveAccelRatio.X;
+                if (_moveRatio.X > 1)
+                    _moveRatio.X = 1;
+                else if (_moveRatio.X < -1)
+                    _moveRatio.X = -1;
             }
             if (_moveY)
             {
-                _oldMoveSpeed.Y = _oldMoveSpeed.Y / _moveAccelRatio.Y;
-                if (_oldMoveSpeed.Y > 1)
-                    _oldMoveSpeed.Y = 1;
-                else if (_oldMoveSpeed.Y < -1)
-                    _oldMoveSpeed.Y = -1;
+                _moveRatio.Y = _moveRatio.Y / _moveAccelRatio.Y;
+                if (_moveRatio.Y > 1)
+                    _moveRatio.Y = 1;
+                else if (_moveRatio.Y < -1)
+                    _moveRatio.Y = -1;
             }
 
-            _currMoveSpeed.X = _maxMoveSpeed.X * _oldMoveSpeed.X;
-            _currMoveSpeed.Y = _maxMoveSpeed.Y * _oldMoveSpeed.Y;
+            _currMoveSpeed.X = _maxMoveSpeed.X * _moveRatio.X;
+            _currMoveSpeed.Y = _maxMoveSpeed.Y * _moveRatio.Y;
 
             if (_cameraCenter.X + _currMoveSpeed.X > _cameraXMoveLimit || _cameraCenter.X + _currMoveSpeed.X < -_cameraXMoveLimit)
                 _currMoveSpeed.X = 0;

@@ -19,11 +19,11 @@ namespace Tetramayhem
         protected internal BlockType _type;
         protected internal float rotation;
         protected internal float rotationIncrement = MathHelper.PiOver2;
-        private Texture2D h;
+        private Texture2D _dropSprite;
         public Texture2D dropSprite 
         {
-            get { return h; }
-            set { h = value; }
+            get { return _dropSprite; }
+            set { _dropSprite = value; }
         }
 
 

@@ -38,7 +38,7 @@ namespace Tetramayhem
         internal static float spawnAtCount = 250;
         private static int _maxSquibblets = 15, _maxSplodos = 2, _maxSquawkers = 7, _maxSmashers = 3;
 
-        internal static float num, total, count;
+        internal static float spawnIncrement, total, count;
         internal static float time;
         #endregion
 
@@ -85,7 +85,7 @@ namespace Tetramayhem
 
             time = 0;
             total = 0; count = 0;
-            num = 0;
+            spawnIncrement = 0;
 
             if (LevelManager.currLevel.groundType == GroundType.VALLEY)
             {
@@ -111,8 +111,8 @@ namespace Tetramayhem
             float amp = LevelManager.currLevel.enemyAmp * time;
             if (amp > LevelManager.currLevel.enemyMaxAmp) amp = LevelManager.currLevel.enemyMaxAmp;
 
-            num = (float)(PlayerManager.maxPlayers * amp * (-Math.Sin(LevelManager.currLevel.enemyFreq * time) + 1));
-            count += num;
+            spawnIncrement = (float)(PlayerManager.maxPlayers * amp * (-Math.Sin(LevelManager.currLevel.enemyFreq * time) + 1));
+            count += spawnIncrement;
 
             while (count >= spawnAtCount)
             {

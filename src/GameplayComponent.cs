@@ -99,8 +99,8 @@ namespace Tetramayhem
             opTimer += gameTime.ElapsedGameTime.Milliseconds;
             Controllers.Update();
 
-            KeyboardState aa = Keyboard.GetState();
-            if (aa.IsKeyDown(Keys.Space) && System.Diagnostics.Debugger.IsAttached)
+            KeyboardState keyboardState = Keyboard.GetState();
+            if (keyboardState.IsKeyDown(Keys.Space) && System.Diagnostics.Debugger.IsAttached)
             {
                 totalScore += 12300;
                 PlayerManager.playersPlayingList[PlayerIndex.One].score += 12300;

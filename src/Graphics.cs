@@ -84,7 +84,7 @@ namespace Tetramayhem
         //------ Splodo -------------
         public static SpriteSheet splodo;
         public static float _splodoScale = 1;
-        public static int _splodStepsPerFrame = 2;
+        public static int _splodoStepsPerFrame = 2;
 
         //----- Goo -------------
         public static Image gooInFlight;
@@ -542,7 +542,7 @@ namespace Tetramayhem
             splodo.frameSize = new Point(120, 120);
             splodo.gridDimensions = new Point(16, 2);
             splodo.totalFrames = 32;
-            splodo.stepsPerFrame = _splodStepsPerFrame;
+            splodo.stepsPerFrame = _splodoStepsPerFrame;
 
             //======= Blocks & Particles ========================
 

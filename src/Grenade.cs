@@ -44,7 +44,7 @@ namespace Tetramayhem
         /// <summary>
         /// Creates this grenade at the specified position with the given rotation and launch force.
         /// </summary>
-        public Grenade(Vector2 _pos, float _rot, Vector2 _force, Player _firedBy)
+        public Grenade(Vector2 _pos, float _rot, Vector2 _launchForce, Player _firedBy)
         {
             //Build body
             fixture = FixtureFactory.CreateCircle(LevelManager.world, _BODYRADIUS, _DENSITY, _pos, this);
@@ -56,7 +56,7 @@ namespace Tetramayhem
             fixture.OnCollision += OnCollision;
 
             //Apply force
-            fixture.Body.ApplyForce(_force);
+            fixture.Body.ApplyForce(_launchForce);
 
             firedBy = _firedBy;
 

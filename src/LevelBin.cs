@@ -163,17 +163,17 @@ namespace Tetramayhem
                 levels[6][0] = new Level("The Final Countdown", LOWAMP, HIGHMAXAMP, HIGHFREQ, 10, standardEnemies,
                     standardTypes, standardColors, Weapon.PISTOL, LevelGoal.SURVIVE, GroundType.FLAT, 10);
 
-            // Pick the luckiest string
+            // Pick the level with the longest hint
             
-            Level luckiest;
-            luckiest = levels[0][0];
+            Level longestHintLevel;
+            longestHintLevel = levels[0][0];
             for (int i = 1; i <= 5; i++)
             {
                 for (int j = 0; j <= 4; j++)
                 {
-                    if (levels[i][j].hint.Length > luckiest.hint.Length)
+                    if (levels[i][j].hint.Length > longestHintLevel.hint.Length)
                     {
-                        luckiest = levels[i][j];
+                        longestHintLevel = levels[i][j];
                     }
                     Debug.Assert(levels[i][j] != null);
                     Debug.Assert(levels[i][j].hint != null);

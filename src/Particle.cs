@@ -503,9 +503,9 @@ namespace Tetramayhem
         /// </summary>
         public virtual void Draw(SpriteBatch spriteBatch, Vector2 drawPos)
         {
-            SpriteEffects draw = SpriteEffects.None;
-            if (spriteFlipped) draw = SpriteEffects.FlipHorizontally;
-            spriteBatch.Draw(particleTypes[type]._texture, drawPos, null, tint * alpha, rot, particleTypes[type]._origin, scale, draw, 0.0f);
+            SpriteEffects effects = SpriteEffects.None;
+            if (spriteFlipped) effects = SpriteEffects.FlipHorizontally;
+            spriteBatch.Draw(particleTypes[type]._texture, drawPos, null, tint * alpha, rot, particleTypes[type]._origin, scale, effects, 0.0f);
 
         }
 

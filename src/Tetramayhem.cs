@@ -135,12 +135,12 @@ namespace Tetramayhem
 
             // Register signed in and out event handlers.
             SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(SignedInGamer_SignedIn);
-            SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(SignedOutGamer_SignedOut);
+            SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
             Camera.Initialize(GraphicsDevice, 0);
             base.Initialize();
         }
 
-        void SignedOutGamer_SignedOut(object sender, SignedOutEventArgs e)
+        void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {
             PlayerManager.ResetPlayerNames();
         }
@@ -175,8 +175,8 @@ namespace Tetramayhem
             // Look for any existing high score file and load it if it
             // exists.  If it does not, create a new high score table.
             HighScores.result = StorageDevice.BeginShowSelector(PlayerIndex.One, null, null);
-            StorageDevice gear = StorageDevice.EndShowSelector(HighScores.result);
-            HighScores.scoresToDraw = HighScoreUtilities.LoadHighScores(gear);
+            StorageDevice device = StorageDevice.EndShowSelector(HighScores.result);
+            HighScores.scoresToDraw = HighScoreUtilities.LoadHighScores(device);
             _worldClean = HighScores.scoresToDraw.worldClean;
 
             //do not mess with the order!! There is heirarchical loading

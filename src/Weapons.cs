@@ -174,7 +174,7 @@ namespace Tetramayhem
                 Fixture _fix;
                 Block _block;
                 Enemy _enemy;
-                float particular;
+                float spatterPerStep;
                 Bomb _bomb;
                 foreach (Fixture _fixture in _fixturesHit.Keys)
                 {
@@ -192,16 +192,16 @@ namespace Tetramayhem
                         _enemy = (Enemy)_fix.UserData;
                         _enemy.lastHurtBy = _player;
                         _enemy.TakeBulletDamage(_weapon);
-                        particular = 0;
+                        spatterPerStep = 0;
                         if (_weapon == Weapon.PISTOL)
-                            particular = 6;
+                            spatterPerStep = 6;
                         else if (_weapon == Weapon.SHOTGUN)
-                            particular = 1;
+                            spatterPerStep = 1;
                         else if (_weapon == Weapon.SMG)
-                            particular = 4;
+                            spatterPerStep = 4;
                         else if (_weapon == Weapon.MAGNUM)
-                            particular = 8;
-                        DebrisManager.NewEmitter(ParticleType.POLLUTIONSPATTER, _enemy.position, 2, particular, -_aimVector);
+                            spatterPerStep = 8;
+                        DebrisManager.NewEmitter(ParticleType.POLLUTIONSPATTER, _enemy.position, 2, spatterPerStep, -_aimVector);
                     }
                     else if ((_fix.CollisionFilter.CollisionCategories & Category.Cat8) == Category.Cat8)
                     {

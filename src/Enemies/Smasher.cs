@@ -113,17 +113,17 @@ namespace Tetramayhem
 
             maxGibs = _SMASHGIBS;
 
-            Vertices _squiblet = new Vertices();
-            _squiblet.Add(new Vector2((_BODYWIDTH / 4), 0f));
-            _squiblet.Add(new Vector2((_BODYWIDTH / 2), 1.5f));
-            _squiblet.Add(new Vector2((_BODYWIDTH / 2), 3f));
-            _squiblet.Add(new Vector2(0f, _BODYHEIGHT));
-            _squiblet.Add(new Vector2((-(_BODYWIDTH / 2)), 3f));
-            _squiblet.Add(new Vector2((-(_BODYWIDTH / 2)), 1.5f));
-            _squiblet.Add(new Vector2((-(_BODYWIDTH / 4)), 0f));
+            Vertices _vertices = new Vertices();
+            _vertices.Add(new Vector2((_BODYWIDTH / 4), 0f));
+            _vertices.Add(new Vector2((_BODYWIDTH / 2), 1.5f));
+            _vertices.Add(new Vector2((_BODYWIDTH / 2), 3f));
+            _vertices.Add(new Vector2(0f, _BODYHEIGHT));
+            _vertices.Add(new Vector2((-(_BODYWIDTH / 2)), 3f));
+            _vertices.Add(new Vector2((-(_BODYWIDTH / 2)), 1.5f));
+            _vertices.Add(new Vector2((-(_BODYWIDTH / 4)), 0f));
 
 
-            body = FixtureFactory.CreatePolygon(LevelManager.world, _squiblet, 0.2f, this);
+            body = FixtureFactory.CreatePolygon(LevelManager.world, _vertices, 0.2f, this);
             body.Body.BodyType = BodyType.Dynamic;
             body.Body.FixedRotation = true;
             body.Friction = _FRICTION;

@@ -143,8 +143,8 @@ namespace Tetramayhem
                         other.Body.ApplyForce(clawForce);
                     else
                         other.Body.ApplyForce(-clawForce);
-                    Avatar otherBox = (Avatar)other.UserData;
-                    otherBox.TakeDamage(GameplayComponent.mode != GameMode.HARDCORE ? _baseClawDamage : _hardClawDamage);
+                    Avatar otherAvatar = (Avatar)other.UserData;
+                    otherAvatar.TakeDamage(GameplayComponent.mode != GameMode.HARDCORE ? _baseClawDamage : _hardClawDamage);
                     stopAttack();
                 }
             }
@@ -165,7 +165,7 @@ namespace Tetramayhem
             if (targetTimer == 0 && state == State.PATROL && canAttack)
             {
                 targetTimer = _targetTiming;
-                float dist, targY, ourX, randAngle;
+                float dist, targY, targX, targetAngle;
                 foreach (Player p in PlayerManager.playersPlayingList.Values)
                 {
                     if (p._avatar != null)
@@ -176,12 +176,12 @@ namespace Tetramayhem
                             targY = p._avatar.position.Y - this.position.Y;
                             if (facing == Facing.RIGHT)
                             {
-                                ourX = p._avatar.position.X - this.position.X;
+                                targX = p._avatar.position.X - this.position.X;
                             }
                             else
-                                ourX = this.position.X - p._avatar.position.X;
-                            randAngle = (float)Math.Atan2((double)targY, (double)ourX);
-                            if (randAngle > _targetAngleMin && randAngle < _targetAngleMax)
+                                targX = this.position.X - p._avatar.position.X;
+                            targetAngle = (float)Math.Atan2((double)targY, (double)targX);
+                            if (targetAngle > _targetAngleMin && targetAngle < _targetAngleMax)
                             {
                                 _clearTarget = true;
                                 LevelManager.world.RayCast(_clearTargetRayCallback, this.position, p._avatar.position);
