@@ -120,7 +120,6 @@ namespace Tetramayhem
 
             
             List<Vertices> v = new List<Vertices>();
-            Vertices v0 = new Vertices();
 
             if (_type == BlockType.I)
             {
@@ -295,16 +294,13 @@ namespace Tetramayhem
             List<Block> temp = new List<Block>();
             if (linkedBlocks.Count > 0)
             {
-                Block block;
-                foreach (Block b in linkedBlocks)
+                foreach (Block block in linkedBlocks)
                 {
-                    block = b;
                     block.linkedBlocks.Remove(this);
                     temp.Add(block);
                 }
-                foreach (Block b in temp)
+                foreach (Block block in temp)
                 {
-                    block = b;
                     linkedBlocks.Remove(block);
                 }
             }
@@ -351,10 +347,8 @@ namespace Tetramayhem
             if (checkBlocks.Count > 0)
             {
                 List<Block> flagged = new List<Block>();
-                Block block;
-                foreach (Block b in checkBlocks.Keys)
+                foreach (Block block in checkBlocks.Keys)
                 {
-                    block = b;
                     if (Util.Distance(_pos, block._pos) > checkBlocks[block] + linkGive) // if they are too far away
                     {
                         flagged.Add(block);
@@ -362,9 +356,8 @@ namespace Tetramayhem
                 }
                 if (flagged.Count > 0)
                 {
-                    foreach (Block b in flagged)
+                    foreach (Block block in flagged)
                     {
-                        block = b;
                         checkBlocks.Remove(block);
                         if (linkedBlocks.Contains(block))
                             linkedBlocks.Remove(block);

@@ -72,7 +72,7 @@ namespace Tetramayhem {
 
         private static float trigLimit = 0.5f;
 
-        public static Microsoft.Xna.Framework.Vector2 smashForce = new Microsoft.Xna.Framework.Vector2(0.0f, -5000.0f) * ((float)LASERLENGTHMAXRATIO);
+        public static Microsoft.Xna.Framework.Vector2 smashForce = new Microsoft.Xna.Framework.Vector2(0.0f, -5000.0f) * LASERLENGTHMAXRATIO;
 
         public static Vector2[] drawPoses = new Vector2[] {
                                                               new Vector2(-2.0f - 1.0f, 0.0f + 26.0f), 
@@ -191,7 +191,7 @@ namespace Tetramayhem {
                 }
             }
 
-            if (((Droppable)_dropQueue.First()) is Player) {
+            if (_dropQueue.First() is Player) {
                 playerTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (playerTimer >= maxPlayerTime) {
                     dropPlayer();
@@ -328,7 +328,7 @@ namespace Tetramayhem {
                 }
             }
             else {
-                for (int i = 0; i <= ((double)(blockTimer) / (double)(timeBetweenBlocks) * 4.0); i++) {
+                for (int i = 0; i <= (blockTimer / timeBetweenBlocks * 4.0); i++) {
                     sp.Draw(Graphics.glowSpark, pos + ledOffsets[i, 0],
                         null, Microsoft.Xna.Framework.Color.Crimson, 0.0f, new Vector2(Graphics.glowSpark.Width / 2, Graphics.glowSpark.Height / 2), 0.25f,
                         SpriteEffects.None, 0);

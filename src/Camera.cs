@@ -259,9 +259,8 @@ namespace Tetramayhem
             }
 
             //Draw back particles
-            foreach (Particle particle in DebrisManager.backParticleList)
+            foreach (Particle _part in DebrisManager.backParticleList)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos))
                 {
@@ -378,10 +377,9 @@ namespace Tetramayhem
             //On-top of players stuff
             spriteBatch.Begin();
             //Draw middle particles
-            foreach (Particle particle in DebrisManager.middleParticleList)
+            foreach (Particle _part in DebrisManager.middleParticleList)
             {
 
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos))
                 {
@@ -401,9 +399,8 @@ namespace Tetramayhem
             spriteBatch.End();
 
             //Draw additive debris
-            foreach (Particle particle in DebrisManager.additiveParticleList)
+            foreach (Particle _part in DebrisManager.additiveParticleList)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos))
                 {
@@ -415,9 +412,8 @@ namespace Tetramayhem
 
             spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             //Draw front particles
-            foreach (Particle particle in DebrisManager.frontParticleList)
+            foreach (Particle _part in DebrisManager.frontParticleList)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos))
                 {
@@ -493,9 +489,8 @@ namespace Tetramayhem
 
 
             //Back Particles
-            foreach (Particle particle in partBackList)
+            foreach (Particle _part in partBackList)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos, _drawBackgroundPartBorderBuffer))
                 {
@@ -517,9 +512,8 @@ namespace Tetramayhem
             );
 
             //Mid 2 particles
-            foreach (Particle particle in partMid2List)
+            foreach (Particle _part in partMid2List)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos, _drawBackgroundPartBorderBuffer))
                 {
@@ -539,9 +533,8 @@ namespace Tetramayhem
             0f
             );
 
-            foreach (Particle particle in partMid1List)
+            foreach (Particle _part in partMid1List)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos, _drawBackgroundPartBorderBuffer))
                 {
@@ -562,9 +555,8 @@ namespace Tetramayhem
             );
 
             //Front particles
-            foreach (Particle particle in partForeList)
+            foreach (Particle _part in partForeList)
             {
-                Particle _part = particle;
                 drawPos = GetScreenDrawPos(_part.pos);
                 if (IsWithinScreenBounds(drawPos, _drawBackgroundPartBorderBuffer))
                 {
@@ -580,56 +572,46 @@ namespace Tetramayhem
 
         static void BackgroundParticleUpdate()
         {
-            Particle _part;
-
-            foreach (Particle particle in partForeList)
+            foreach (Particle _part in partForeList)
             {
-                _part = particle;
                 _part.Update();
             }
 
-            foreach (Particle particle in partMid1List)
+            foreach (Particle _part in partMid1List)
             {
-                _part = particle;
                 _part.Update();
             }
 
-            foreach (Particle particle in partMid2List)
+            foreach (Particle _part in partMid2List)
             {
-                _part = particle;
                 _part.Update();
             }
 
-            foreach (Particle particle in partBackList)
+            foreach (Particle _part in partBackList)
             {
-                _part = particle;
                 _part.Update();
             }
 
-            foreach (Particle particle in _partForeDeadList)
+            foreach (Particle _part in _partForeDeadList)
             {
-                _part = particle;
                 if (partForeList.Contains(_part)) partForeList.Remove(_part);
             }
             _partForeDeadList.Clear();
 
-            foreach (Particle particle in _partMid1DeadList)
+            foreach (Particle _part in _partMid1DeadList)
             {
-                _part = particle;
                 if (partMid1List.Contains(_part)) partMid1List.Remove(_part);
             }
             _partMid1DeadList.Clear();
 
-            foreach (Particle particle in _partMid2DeadList)
+            foreach (Particle _part in _partMid2DeadList)
             {
-                _part = particle;
                 if (partMid2List.Contains(_part)) partMid2List.Remove(_part);
             }
             _partMid2DeadList.Clear();
 
-            foreach (Particle particle in _partBackDeadList)
+            foreach (Particle _part in _partBackDeadList)
             {
-                _part = particle;
                 if (partBackList.Contains(_part)) partBackList.Remove(_part);
             }
             _partBackDeadList.Clear();

@@ -201,10 +201,8 @@ namespace Tetramayhem
                 }
             }
 
-            Enemy enem;
-            foreach (Enemy item in deadList)
+            foreach (Enemy enem in deadList)
             {
-                enem = item;
                 //Remove this enemy from the any enemy list and put it at the front of its own list to be re-spawned later.
                 allEnemyList.Remove(enem);
                 if (enem is Squibblet)
@@ -239,9 +237,8 @@ namespace Tetramayhem
             deadList.Clear();
 
             //Update the enemies
-            foreach (Enemy item in allEnemyList)
+            foreach (Enemy enem in allEnemyList)
             {
-                enem = item;
                 enem.Update(gameTime);
             }
         }

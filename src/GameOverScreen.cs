@@ -120,7 +120,7 @@ namespace Tetramayhem
 
                     
                         numPlayers = GameplayComponent.maxPlayers;
-                        score = GameplayComponent.totalScore / 1.0;
+                        score = GameplayComponent.totalScore;
                         playerName = PlayerManager.playersPlayingList[PlayerIndex.One].name;
                         HighScores.result = StorageDevice.BeginShowSelector(PlayerIndex.One, null, null);
                         device = StorageDevice.EndShowSelector(HighScores.result);

@@ -146,7 +146,7 @@ namespace Tetramayhem
                     }
                     else //irl
                     {
-                        spriteBatch.DrawString(Graphics.TigreLarge, string.Format("{0:00.00}", ((float)p._avatar.currAmmo / 1000f)), HUDpos[(int)p.index] + IRLOffset, Color.Orange);
+                        spriteBatch.DrawString(Graphics.TigreLarge, string.Format("{0:00.00}", (p._avatar.currAmmo / 1000f)), HUDpos[(int)p.index] + IRLOffset, Color.Orange);
                     }
                 }
             }

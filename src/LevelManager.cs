@@ -128,7 +128,6 @@ namespace Tetramayhem
 
         private static void ValleyLevel()
         {
-            Vertices vertices = new Vertices();
             FixtureFactory.CreateEdge(new Vector2(-_worldWidth/2, _valleyHeight),
                                       new Vector2(-_valleyWidth/2, 0), geometry);
             FixtureFactory.CreateEdge(new Vector2(-_valleyWidth/2, 0), new Vector2(_valleyWidth/2, 0), geometry);
@@ -219,7 +218,7 @@ namespace Tetramayhem
                     if(currLevel.goal > levelTime)
                     {
                         DrawGoalGui(spriteBatch);
-                        string time = "" + (int)(currLevel.goal - levelTime) / 1 + ":" + string.Format("{0:D2}", (int)(((currLevel.goal - levelTime) % 1) * 60));
+                        string time = "" + (int)(currLevel.goal - levelTime) + ":" + string.Format("{0:D2}", (int)(((currLevel.goal - levelTime) % 1) * 60));
                     spriteBatch.DrawString(Graphics.DustyMedium, time, new Vector2(Tetramayhem._TITLESAFEAREA.Left+Tetramayhem._TITLESAFEAREA.Width/2 - Graphics.DustyMedium.MeasureString(time).X/2, Tetramayhem._TITLESAFEAREA.Bottom- Graphics.DustyMedium.MeasureString(time).Y), Color.LightBlue);
                     }
                     break;

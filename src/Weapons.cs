@@ -171,14 +171,12 @@ namespace Tetramayhem
                     }
                 }
 
-                Fixture _fix;
                 Block _block;
                 Enemy _enemy;
                 float spatterPerStep;
                 Bomb _bomb;
-                foreach (Fixture _fixture in _fixturesHit.Keys)
+                foreach (Fixture _fix in _fixturesHit.Keys)
                 {
-                    _fix = _fixture as Fixture;
                     _fix.Body.ApplyForce(_aimVector * _gunForces[(int)_weapon] * 1, _fixturesHit[_fix]);
                     if ((_fix.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
                     {
@@ -261,12 +259,10 @@ namespace Tetramayhem
                 _angle += meleeAngleVariance;
             }
 
-            Fixture _fix;
             Block _block;
             Enemy _enemy;
-            foreach (Fixture _fixture in _fixturesHit.Keys)
+            foreach (Fixture _fix in _fixturesHit.Keys)
             {
-                _fix = _fixture as Fixture;
                 if ((_fix.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
                 {
                     _fix.Body.ApplyForce(_aimVector * _meleeBlockForce, _fixturesHit[_fix]);

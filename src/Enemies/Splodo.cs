@@ -178,7 +178,6 @@ namespace Tetramayhem
             float _curGooAngle = _gooMidAngle - (_gooAngleRange/2);
             float _curGooAngleOffset, _curGooForce;
             Goo _goo;
-            Vector2 _gooVelo;
             for (int _gooCount = 0; _gooCount < _gooNum; _gooCount++)
             {
                 _curGooAngleOffset = _curGooAngle + gooAngleRandOffset + (float)(Util.randy.NextDouble() * _gooAngleRandRange);

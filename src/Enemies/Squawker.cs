@@ -180,7 +180,7 @@ namespace Tetramayhem
                             }
                             else
                                 targX = this.position.X - p._avatar.position.X;
-                            targetAngle = (float)Math.Atan2((double)targY, (double)targX);
+                            targetAngle = (float)Math.Atan2(targY, targX);
                             if (targetAngle > _targetAngleMin && targetAngle < _targetAngleMax)
                             {
                                 _clearTarget = true;
@@ -252,7 +252,7 @@ namespace Tetramayhem
                         if (_angle < _dodgePlayerIgnoreAngleMin || _angle > _dodgePlayerIgnoreAngleMax)
                         {
                             dodging = true;
-                            _dodgeVect = new Vector2((float)(-Math.Cos((double)_angle)), (float)(-Math.Sin((double)_angle)));
+                            _dodgeVect = new Vector2((float)(-Math.Cos(_angle)), (float)(-Math.Sin(_angle)));
                             _dodgeVect *= _dodgePlayerForce;
                             body.Body.ApplyForce(_dodgeVect);
                         }
