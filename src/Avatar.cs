@@ -107,7 +107,7 @@ namespace Tetramayhem
         protected internal const float _headTiltRatio = 0.7f;
         private const float LASERLENGTHMAXRATIO = 1f;
         protected internal static Vector2 _laserWidth = new Vector2(2, 0.4f) * Tetramayhem.SCALE;
-        private static float laserLengthMax = Graphics.line.Width * _laserWidth.X / 40f; //divide by what value scaling is 
+        private static float laserLengthMax = Graphics.line.Width * _laserWidth.X / Camera.PIXELSPERMETER; //divide by what value scaling is 
         protected internal float _arrowBorderBuffer = 50f;
         private const float _armsDrawYOffset = -35f;
         private static Vector2 _legsDrawOffset = new Vector2(-4f, -16f) * Tetramayhem.SCALE;    
@@ -221,7 +221,7 @@ namespace Tetramayhem
                 //play sfx
                 Tetramayhem.soundBank.PlayCue("PlayerHurt");
                 player.health -= _damage;
-                player.owTimer = 30;
+                player.owTimer = Player.owTiming;
                 invincTimer = _invincTiming;
                 owHeadTimer = _owHeadTiming;
             }
@@ -231,7 +231,7 @@ namespace Tetramayhem
         {
             player.health -= _damage;
             owHeadTimer = _owHeadTiming;
-            player.owTimer = 30;
+            player.owTimer = Player.owTiming;
         }
 
         public void TakeExplosionDamage(float distance, float range, float damage)
@@ -241,11 +241,11 @@ namespace Tetramayhem
                 //play sfx
                 Tetramayhem.soundBank.PlayCue("PlayerHurt");
                 player.health -= Weapons.rangeDamageCalc(distance, range, damage);
-                if (player.health > 100) player.health = 100;
+                if (player.health > Player.maxHealth) player.health = Player.maxHealth;
                 invincTimer = _invincTiming;
                 player.heavyRumbleTimer += damage * 25;
                 owHeadTimer = _owHeadTiming;
-                player.owTimer = 30;
+                player.owTimer = Player.owTiming;
             }
         }
 
@@ -271,7 +271,7 @@ namespace Tetramayhem
                 //play sfx
                 Tetramayhem.soundBank.PlayCue("Health Pickup");
             }
-            if (player.health > 100) player.health = 100;
+            if (player.health > Player.maxHealth) player.health = Player.maxHealth;
             if (powerUp.weaponGive != LevelManager.currLevel.defaultWeapon)
             {
                 ChangeWeapon(powerUp.weaponGive);
@@ -495,7 +495,7 @@ namespace Tetramayhem
                 {
                     if (pUp == null) continue;
                     //if full health and is health powerup, invalid
-                    if (pUp.type == PowerUpType.HEALTH && player.health == 100) continue;
+                    if (pUp.type == PowerUpType.HEALTH && player.health == Player.maxHealth) continue;
                     float newDist = Util.Distance(position, pUp.pos);
                     if (newDist < closestDist)
                     {
@@ -544,7 +544,7 @@ namespace Tetramayhem
             if (inGoo)
             {
                 TakeDamage_IgnoreInvinc
-                    ((GameplayComponent.mode != GameMode.HARDCORE) ? 0.075f : 0.150f); //ow
+                    ((GameplayComponent.mode != GameMode.HARDCORE) ? Goo._basePlayerDamage : Goo._hardPlayerDamage); //ow
                 SpawnBurnSmoke(position);
             }
             inGoo = false; //so that you have to be actively in goo to take damage
@@ -610,7 +610,7 @@ namespace Tetramayhem
             aimGunOffset.Y = (_aimVector.Y <= 0) ? _gunDrawOffsetBelowShoulderYRatio : _gunDrawOffsetAboveShoulderYRatio;
             Vector2 _gunFrameDrawOffset = _gunDrawOffset + _aimVector * aimGunOffset;
 
-            int aimFrame = (int)(((Math.Sin(_aimDirection) + 1) / 2.0)*41);
+            int aimFrame = (int)(((Math.Sin(_aimDirection) + 1) / 2.0)*Graphics._playerAimFrames);
             //draw normally, add overlay later
             if (facing == Facing.RIGHT)
             {

@@ -40,9 +40,9 @@ namespace Tetramayhem
             fixture.Body.Position = _pos;
 
             fixture.Body.BodyType = BodyType.Dynamic;
-            fixture.Friction = .5f;
+            fixture.Friction = _FRICTION;
 
-            if (DebrisManager.bombList.Count == 10)
+            if (DebrisManager.bombList.Count == DebrisManager._MAXBOMBS)
             {
                 DebrisManager.bombList[0].Die();
                 DebrisManager.bombList.RemoveAt(0);
@@ -86,7 +86,7 @@ namespace Tetramayhem
 
         public void Draw(SpriteBatch spriteBatch, Vector2 drawPos)
         {
-            spriteBatch.Draw(Graphics.bomb.texture, drawPos, null, Color.White, rot, Graphics.bomb.origin, Graphics.bomb.scale * 1, SpriteEffects.None, 0.9f);
+            spriteBatch.Draw(Graphics.bomb.texture, drawPos, null, Color.White, rot, Graphics.bomb.origin, Graphics.bomb.scale * Tetramayhem.SCALE, SpriteEffects.None, 0.9f);
         }
     }
 }

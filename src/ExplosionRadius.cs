@@ -88,7 +88,7 @@ namespace Tetramayhem
                 {
                     Bomb bomb = (Bomb)other.UserData;
                     bomb.triggeredBy = playerTriggeredBy;
-                    if (dist < 2.5f) 
+                    if (dist < Bomb._explodeDist) 
                         bomb.explodeTimer = 1;
                 }
                 hitSomething = true;

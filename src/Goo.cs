@@ -154,12 +154,12 @@ namespace Tetramayhem
                 if (onGround)
                 {
                     spriteBatch.Draw(Graphics.gooOnGround.texture, drawPos, null, Color.White, rot, Graphics.gooOnGround.origin,
-                        Graphics.gooOnGround.scale * 1f, effect, 0);
+                        Graphics.gooOnGround.scale * Tetramayhem.SCALE, effect, 0);
                 }
                 else
                 {
                     spriteBatch.Draw(Graphics.gooInFlight.texture, drawPos, null, Color.White, rot, Graphics.gooInFlight.origin,
-                        Graphics.gooInFlight.scale * 1f, SpriteEffects.None, 0);
+                        Graphics.gooInFlight.scale * Tetramayhem.SCALE, SpriteEffects.None, 0);
                 }
             }
         }

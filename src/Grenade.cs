@@ -123,7 +123,7 @@ namespace Tetramayhem
         /// </summary>
         public void Draw(SpriteBatch spriteBatch, Vector2 drawPos)
         {
-            spriteBatch.Draw(Graphics.grenade.texture, drawPos, null, Color.White, rot, Graphics.grenade.origin, Graphics.grenade.scale * 1.0f, SpriteEffects.None, 0.0f);
+            spriteBatch.Draw(Graphics.grenade.texture, drawPos, null, Color.White, rot, Graphics.grenade.origin, Graphics.grenade.scale * Tetramayhem.SCALE, SpriteEffects.None, 0.0f);
 
         }
 

@@ -162,7 +162,7 @@ namespace Tetramayhem
 
                     int count = i;
                     HighScoreData next = prev;
-                    while (count + 1 < 10)
+                    while (count + 1 < HighScores._SCORELISTLENGTH)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count + 1];
                         scoreManager.scoreList[(int)CurrentSheet.ARCADE].scoreEntry[count + 1] = next;
@@ -188,7 +188,7 @@ namespace Tetramayhem
 
                     int count = i;
                     HighScoreData next = prev;
-                    while (count + 1 < 10)
+                    while (count + 1 < HighScores._SCORELISTLENGTH)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count + 1];
                         scoreManager.scoreList[(int)CurrentSheet.HARDCORE].scoreEntry[count + 1] = next;
@@ -213,7 +213,7 @@ namespace Tetramayhem
 
                     int count = i;
                     HighScoreData next = prev;
-                    while (count + 1 < 10)
+                    while (count + 1 < HighScores._SCORELISTLENGTH)
                     {
                         prev = scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count + 1];
                         scoreManager.scoreList[(int)CurrentSheet.SURVIVAL].scoreEntry[count + 1] = next;
@@ -356,7 +356,7 @@ namespace Tetramayhem
         public override void Initialize()
         {
             dummyListA.modeName = "Arcade";
-            dummyListA.scoreEntry = new HighScoreUtilities.HighScoreData[10];
+            dummyListA.scoreEntry = new HighScoreUtilities.HighScoreData[_SCORELISTLENGTH];
             scoreMod = 0;
             
             //Arcade list added to dummyListA[0]
@@ -378,7 +378,7 @@ namespace Tetramayhem
             dummyListA.scoreEntry[9].playerOneName = "Barney";
 
             dummyListH.modeName = "Hardcore";
-            dummyListH.scoreEntry = new HighScoreUtilities.HighScoreData[10];
+            dummyListH.scoreEntry = new HighScoreUtilities.HighScoreData[_SCORELISTLENGTH];
             scoreMod = 0;
 
             for (int i = 0; i < _SCORELISTLENGTH; i++)
@@ -399,7 +399,7 @@ namespace Tetramayhem
             dummyListH.scoreEntry[9].playerOneName = "Barney";
 
             dummyListS.modeName = "Survival";
-            dummyListS.scoreEntry = new HighScoreUtilities.HighScoreData[10];
+            dummyListS.scoreEntry = new HighScoreUtilities.HighScoreData[_SCORELISTLENGTH];
             scoreMod = 0;
 
             for (int i = 0; i < _SCORELISTLENGTH; i++)

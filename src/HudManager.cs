@@ -94,7 +94,7 @@ namespace Tetramayhem
                                  Color.White,
                                  0,
                                  new Vector2(0, 0),
-                                 new Vector2(p.health / 100, 1),
+                                 new Vector2(p.health / Player.maxHealth, 1),
                                  SpriteEffects.None,
                                  1);
 
@@ -106,7 +106,7 @@ namespace Tetramayhem
                                  Color.White,
                                  0,
                                  new Vector2(Graphics.redhealth.Width, 0),
-                                 new Vector2((100 - p.health) / 100, 1),
+                                 new Vector2((Player.maxHealth - p.health) / Player.maxHealth, 1),
                                  SpriteEffects.None,
                                  .9f);
                 }
@@ -160,10 +160,10 @@ namespace Tetramayhem
                 {
                     float a;
 
-                    if (p.owTimer > 20)
+                    if (p.owTimer > Player.owTimerFadeCutoff)
                         a = 1;
                     else
-                        a = p.owTimer / 20;
+                        a = p.owTimer / Player.owTimerFadeCutoff;
 
                     spriteBatch.Draw(Graphics.owGlow.texture,
                                      HUDpos[(int)p.index] + HealthOffset,

@@ -39,14 +39,14 @@ namespace Tetramayhem
             maxPlayers = playersPlayingList.Count();
             foreach (Player player in playersPlayingList.Values)
             {
-                player.health = 100;
+                player.health = Player.maxHealth;
                 player.dead = false;
                 player.MoveToDropper();
             }
 
             foreach (Player player in playersNotPlayingList.Values)
             {
-                player.health = 100;
+                player.health = Player.maxHealth;
                 player.dead = false;
             }
         }

@@ -119,7 +119,7 @@ namespace Tetramayhem
 
             else if (_weapon == Weapon.GRENADE)
             {
-                new Grenade(origin, (float)Math.Atan2(_aimVector.Y, _aimVector.X), _aimVector * 18.0f, _player);
+                new Grenade(origin, (float)Math.Atan2(_aimVector.Y, _aimVector.X), _aimVector * Grenade._fireForce, _player);
                 Tetramayhem.soundBank.PlayCue("GrenadeLauncherFire");
                 DebrisManager.NewEmitter(ParticleType.GRENADESMOKE, _dest, 3, 2, _aimVector);
                 Rumble(_player, 0.6f);
@@ -177,7 +177,7 @@ namespace Tetramayhem
                 Bomb _bomb;
                 foreach (Fixture _fix in _fixturesHit.Keys)
                 {
-                    _fix.Body.ApplyForce(_aimVector * _gunForces[(int)_weapon] * 1, _fixturesHit[_fix]);
+                    _fix.Body.ApplyForce(_aimVector * _gunForces[(int)_weapon] * Tetramayhem.SCALE, _fixturesHit[_fix]);
                     if ((_fix.CollisionFilter.CollisionCategories & Category.Cat1) == Category.Cat1)
                     {
                         _block = (Block)_fix.UserData;

@@ -53,15 +53,15 @@ namespace Tetramayhem
 
         protected static Vector2 _positionOffset = new Vector2(0, 1.7f);
 
-        protected static Vector2 _moveForce = new Vector2(375, 100) * 1f;
+        protected static Vector2 _moveForce = new Vector2(375, 100) * Tetramayhem.SCALE;
 
-        protected static Vector2 _squibThrowForce = new Vector2(40, 72) * 1f;
+        protected static Vector2 _squibThrowForce = new Vector2(40, 72) * Tetramayhem.SCALE;
 
         protected internal static float _basePunchDamage = 10;
         protected internal static float _hardPunchDamage = 30;
         protected internal static float _blockDamage = 30;
-        protected static Vector2 _punchForce = new Vector2(300, 500) * 1f;
-        protected static Vector2 _punchBlockForce = new Vector2(900, 1000) * 1f;
+        protected static Vector2 _punchForce = new Vector2(300, 500) * Tetramayhem.SCALE;
+        protected static Vector2 _punchBlockForce = new Vector2(900, 1000) * Tetramayhem.SCALE;
 
         private static float[] _weaponDamage = { 20, 18, 35, 15, 75, 20 };
         public override float[] weaponDamage { get { return _weaponDamage; } }
@@ -457,15 +457,15 @@ namespace Tetramayhem
 
                 if (state == State.TARGETING)
                 {
-                    spriteBatch.Draw(Graphics.smasherBase.texture, pos, null, Color.White, 0, Graphics.smasherBase.origin, Graphics.smasherBase.scale * 1f, effect, 0);
+                    spriteBatch.Draw(Graphics.smasherBase.texture, pos, null, Color.White, 0, Graphics.smasherBase.origin, Graphics.smasherBase.scale * Tetramayhem.SCALE, effect, 0);
                 }
                 else if (punchTimer > 0)
                 {
-                    spriteBatch.Draw(Graphics.smasherPunch.textures[0], pos, Graphics.GetFrameRect(Graphics.smasherPunch, currFrame, Graphics.smasherPunch.stepsPerFrame), Color.White, 0, Graphics.smasherPunch.origin, Graphics.smasherPunch.scale * 1f, effect, 0);
+                    spriteBatch.Draw(Graphics.smasherPunch.textures[0], pos, Graphics.GetFrameRect(Graphics.smasherPunch, currFrame, Graphics.smasherPunch.stepsPerFrame), Color.White, 0, Graphics.smasherPunch.origin, Graphics.smasherPunch.scale * Tetramayhem.SCALE, effect, 0);
                 }
                 else
                 {
-                    spriteBatch.Draw(Graphics.smasherRun.textures[0], pos, Graphics.GetFrameRect(Graphics.smasherRun, currFrame, Graphics.smasherRun.stepsPerFrame), Color.White, 0, Graphics.smasherRun.origin, Graphics.smasherRun.scale * 1f, effect, 0);
+                    spriteBatch.Draw(Graphics.smasherRun.textures[0], pos, Graphics.GetFrameRect(Graphics.smasherRun, currFrame, Graphics.smasherRun.stepsPerFrame), Color.White, 0, Graphics.smasherRun.origin, Graphics.smasherRun.scale * Tetramayhem.SCALE, effect, 0);
                 }
             }
         }

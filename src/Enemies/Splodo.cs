@@ -174,7 +174,7 @@ namespace Tetramayhem
 
         public void Explode_SpawnGoo()
         {
-            int _gooNum = 5 + ((int)(Util.randy.NextDouble() * 2 + 0.5));
+            int _gooNum = _gooNumBase + gooNumOffset + ((int)(Util.randy.NextDouble() * _gooNumRange + 0.5));
             float _curGooAngle = _gooMidAngle - (_gooAngleRange/2);
             float _curGooAngleOffset, _curGooForce;
             Goo _goo;

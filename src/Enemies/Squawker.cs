@@ -23,7 +23,7 @@ namespace Tetramayhem
         protected internal int _SQUAWKGIBS = 4;
         protected internal static float _baseClawDamage = 5f;
         protected internal static float _hardClawDamage = 10f;
-        protected static Vector2 clawForce = new Vector2(1000,0) * 1f;
+        protected static Vector2 clawForce = new Vector2(1000,0) * Tetramayhem.SCALE;
         private static float[] _weaponDamage = { 50f, 45f, 100f, 35f, 400f, 50f };
         private static float _meleeDamage = 60f;
         private static float _smashDamage = 100;
@@ -42,7 +42,7 @@ namespace Tetramayhem
         protected const float _flapSineRatio = 4f;
         protected static float _maxDiveVelocity = 60f;
 
-        protected static Vector2 _forwardForce = new Vector2(12f, 0) * 1f;
+        protected static Vector2 _forwardForce = new Vector2(12f, 0) * Tetramayhem.SCALE;
         protected static float _maxForwardVel = 6f;
         protected static float _turnAroundXOffset = 19f;
 
@@ -357,7 +357,7 @@ namespace Tetramayhem
         {
             if (body.Body.Enabled)
             {
-                SpriteEffects flipped = 0;
+                SpriteEffects flipped = SpriteEffects.None;
                 if (facing != Facing.LEFT)
                     flipped = SpriteEffects.FlipHorizontally;
                 if (oldState == State.DIVING && state == State.PATROL)
